@@ -1,0 +1,9 @@
+namespace RENSARIX.Core
+{
+	public class FirebaseService
+	{
+		public FirebaseService()
+		{
+		}
+	}
+}

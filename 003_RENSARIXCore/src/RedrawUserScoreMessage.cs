@@ -1,0 +1,12 @@
+using MvvmCross.Plugins.Messenger;
+
+namespace RENSARIX.Core
+{
+	public class RedrawUserScoreMessage : MvxMessage
+	{
+		public RedrawUserScoreMessage(object o)
+			: base(o)
+		{
+		}
+	}
+}

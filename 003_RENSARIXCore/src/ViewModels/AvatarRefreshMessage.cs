@@ -1,0 +1,11 @@
+using MvvmCross.Plugins.Messenger;
+
+namespace RENSARIX.Core.ViewModels
+{
+	public class AvatarRefreshMessage : MvxMessage
+	{
+		public AvatarRefreshMessage (object o) : base(o)
+		{
+		}
+	}
+}

@@ -1,0 +1,7 @@
+namespace RENSARIX.Core.ViewModels
+{
+	public interface ITabViewModel
+	{
+		string TabTitle { get; set; }
+	}
+}

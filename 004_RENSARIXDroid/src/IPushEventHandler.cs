@@ -1,0 +1,9 @@
+using Android.Content;
+
+namespace RENSARIX.Droid
+{
+    public interface IPushEventHandler
+    {
+        void OnPush(string title, string body);
+    }
+}

@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using RENSARIX.Common.Models;
+
+namespace RENSARIX.Repository
+{
+	public interface IScoreInfoRepository
+	{
+		Task<IEnumerable<ScoreInfo>> GetScoreInfoGroups ();
+	}
+}

@@ -1,0 +1,9 @@
+namespace Eltalia.MvvmCross.Plugins.Alerts
+{
+    public enum AlertViewStyle
+    {
+        Dialog,
+        InputDialog,
+        ActionSheet
+    }
+}

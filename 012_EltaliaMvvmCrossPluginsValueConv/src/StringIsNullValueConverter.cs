@@ -1,0 +1,24 @@
+using System;
+using System.Globalization;
+using MvvmCross.Platform.Converters;
+
+namespace Eltalia.MvvmCross.Plugins.ValueConverters
+{
+    public class StringIsNullValueConverter : MvxValueConverter<string, bool>
+    {
+        public static string Name = "StringIsNullValueConverter";
+
+        /// <summary>
+        /// Determines whether the specified value is null or empty.
+        /// </summary>
+        /// <returns><c>true</c>, if the value is null or empty, <c>false</c> otherwise.</returns>
+        /// <param name="value">Value.</param>
+        /// <param name="targetType">Target type.</param>
+        /// <param name="parameter">Parameter.</param>
+        /// <param name="culture">Culture.</param>
+        protected override bool Convert (string value, Type targetType, object parameter, CultureInfo culture)
+        {
+            return string.IsNullOrEmpty (value);
+        }
+    }
+}
