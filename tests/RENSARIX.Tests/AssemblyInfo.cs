@@ -1,0 +1,2 @@
+// The app keeps its services in one static IoC container, so tests run one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
