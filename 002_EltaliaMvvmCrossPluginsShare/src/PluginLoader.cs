@@ -1,0 +1,15 @@
+using MvvmCross.Platform;
+using MvvmCross.Platform.Plugins;
+
+namespace Eltalia.MvvmCross.Plugins.Share
+{
+    public class PluginLoader : IMvxPluginLoader
+    {
+        public static readonly PluginLoader Instance = new PluginLoader();
+
+        public void EnsureLoaded()
+        {
+            Mvx.Resolve<IMvxPluginManager>().EnsurePlatformAdaptionLoaded<PluginLoader>();
+        }
+    }
+}
