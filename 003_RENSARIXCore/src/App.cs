@@ -7,7 +7,7 @@ using RENSARIX.Core.Presenters;
 using MvvmCross.Platform.IoC;
 using RENSARIX.Repository.Notifications;
 using Eltalia.MvvmCross.Plugins.ResourceLoader;
-using RENSARIX.Core.Resources;
+using Eltalia.MvvmCross.Plugins.Presentation;
 
 namespace RENSARIX.Core
 {

@@ -65,12 +65,12 @@ namespace RENSARIX.Core
                          PhoneCallTask.MakePhoneCall(model.Title, model.LinkUrl);
                      }
                  });
-                alert.Title = string.Format(Localization.GetString(StringKeys.AreYouSureYouWantToCallNumberMessage),
+                alert.Title = string.Format(Localization.GetString(StringKey.Contacts_CallDialog_TitleFormat),
                                                                   model.Title, model.LinkUrl);
-                alert.AddButtons(new AlertButton(Localization.GetString(StringKeys.Cancel),
+                alert.AddButtons(new AlertButton(Localization.GetString(StringKey.Cancel),
                                                                AlertButtonStyle.Cancel));
-                alert.AddButtons(new AlertButton(Localization.GetString(StringKeys.Yes),
-                                                               AlertButtonStyle.Confirm));
+                alert.AddButtons(new AlertButton(Localization.GetString(StringKey.Yes),
+                                                               AlertButtonStyle.Default));
                 this.ShowAlert(alert);
 			}
 		}

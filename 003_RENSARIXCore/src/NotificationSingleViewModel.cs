@@ -17,7 +17,7 @@ namespace RENSARIX.Core
 
 		public NotificationSingleViewModel() : base()
 		{
-			ViewTitle = Localization.GetString(StringKeys.Notification);
+			ViewTitle = Localization.GetString(StringKey.Notification);
 		}
 
 		protected override void InitFromBundle(IMvxBundle parameters)

@@ -26,7 +26,7 @@ namespace RENSARIX.Repository
             var quizCard = HomeItemGroups.ToList()[1];
             if (count == 0)
             {
-                quizCard.Description = Localization.GetString(StringKey.NoQuizzes);
+                quizCard.Description = Localization.GetString(StringKey.NoNewQuizzes);
             }
             else
             {

@@ -22,7 +22,7 @@ namespace RENSARIX.Repository
             try {
                 return await CacheConfig.NormalCache.GetObject<NotificationSettings>(NotificationSettingsKey);
             } catch {
-                return new NotificationSettings() { Enabled = true, Title = Localization.GetString(StringKey.NotificationSettingsTitle) };
+                return new NotificationSettings() { Enabled = true, Title = Localization.GetString(StringKey.Settings_NotificationText) };
             }
         }
 

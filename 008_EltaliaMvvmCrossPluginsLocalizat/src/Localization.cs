@@ -116,7 +116,13 @@ namespace Eltalia.MvvmCross.Plugins.Localization
         AddCaseLog_OtherCategoryDialog_Body,
         AddCaseLog_CustomAction_Placeholder,
         AddCaseLog_ActionTaken,
-        AddCaseLog_AddNewCell
+        AddCaseLog_AddNewCell,
+        AddCaseLogTapHereTitle, AlertNevermindButtonTitle, CaseLogCategoryViewCommonContactsHeader, ExportCaseLogButton, Oops, OpenThisSiteAsrkPertTitle, PageContactUsBody,
+        QuestionContactSubtitle, Quiz, Quizzes, Submit, VictimQuizViewDescription1, VictimQuizViewDescription2, VisitThisSiteButtonTitle,
+        app_tabname_home, app_tabname_resources, app_tabname_contact_us, app_tabname_notifications, app_tabname_case_log, app_title_home, AppTabAvailableTitle, AppTabStartedTitle,
+        AppTabCompletedTitle, AppVictimQuizTitle, ARBackButtonLabel, ARConfirmButtonTitle, ButtonNext, ButtonReport, CancelAction, EditAvatar, HeadlineText, SubtextText, Help,
+        MultipleQuizzesAvailable, NewQuizAvailableTitle, MyQuizzesTitle, Notification, Notifications, NotificationsMessage, NotificationsTitle, QuizTutorialBtn,
+        QuizzesProgressCompleted, ScoreInfoTitle, Settings, StartBtn, TheQuizzRequestNotifBody, TheQuizzRequestNotifTitle
     }
 
     public static class Localization

@@ -4,7 +4,7 @@
  */
 namespace Eltalia.MvvmCross.Tables
 {
-    using MvvmCross.Core.ViewModels;
+    using global::MvvmCross.Core.ViewModels;
 
     /// <summary>
     ///     A TableRow that contains a string input that invokes a MvxCommand when it on change.

@@ -3,7 +3,7 @@
  */
 namespace Eltalia.MvvmCross.Tables
 {
-    using MvvmCross.Core.ViewModels;
+    using global::MvvmCross.Core.ViewModels;
 
     public abstract class TableItem : MvxNotifyPropertyChanged, ITableItem
     {

@@ -14,7 +14,7 @@ namespace Eltalia.MvvmCross.Tables
     /// <summary>
     ///     Implementation for a table section.
     /// </summary>
-    public class TableSection : TableItem<ITableSource>, ITableSection
+    public class TableSection : TableItem<ITableSource>, ITableSection, IEnumerable<ITableRow>
     {
         #region Private Members
 
@@ -39,6 +39,8 @@ namespace Eltalia.MvvmCross.Tables
         {
             Rows = rows;
         }
+
+        public TableSection(params ITableRow[] rows) : this((IEnumerable<ITableRow>)rows) { }
 
         /// <summary>
         ///     Unique identifier for the section.
@@ -185,6 +187,10 @@ namespace Eltalia.MvvmCross.Tables
             // never match.
             return ObservableRows.FirstOrDefault(r => identifier.Equals(r.Id));
         }
+
+        public IEnumerator<ITableRow> GetEnumerator() => ObservableRows.GetEnumerator();
+
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
 
         #endregion
     }

@@ -93,12 +93,12 @@ namespace RENSARIX.Core.ViewModels
 			get { return _searchResults ?? (_searchResults = new TableSource()); }
 		}
 
-		public string SearchInstructionText { get; protected set; } = Localization.GetString(StringKey.CaseLogSearchFieldLabel);
-		public string SearchPlaceholderText { get; protected set; } = Localization.GetString(StringKey.CaseLogSearch);
+		public string SearchInstructionText { get; protected set; } = Localization.GetString(StringKey.AddCaseLog_SearchInstructionText);
+		public string SearchPlaceholderText { get; protected set; } = Localization.GetString(StringKey.Search);
 
 		public AddCaseLogViewModel(ICaseLogRepository caseLogRepository) : base()
 		{
-			ViewTitle = Localization.GetString(StringKey.CaseLogNavTitle);
+			ViewTitle = Localization.GetString(StringKey.AddCaseLog_ViewTitle);
 			CaseLogRepository = caseLogRepository;
 		}
 

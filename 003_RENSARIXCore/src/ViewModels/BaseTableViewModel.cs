@@ -1,6 +1,5 @@
 using System;
 using MvvmCross.Core.ViewModels;
-using Eltalia.MvvmCross.Alerts;
 using Eltalia.MvvmCross.Plugins.Alerts;
 using Eltalia.MvvmCross.Plugins.Presentation;
 using Eltalia.MvvmCross.Plugins.Presentation.Models;

@@ -205,7 +205,7 @@ namespace RENSARIX.Core.ViewModels
 
 			var actionsSection = new TableHeaderFooterSection
 			{
-				Header = Localization.GetString(StringKey.WhatAreYouActionsTitle)
+				Header = Localization.GetString(StringKey.AddCaseLog_ActionTaken)
 			};
 
 			if ((_category == null || !_category.IsCustomActionsCategory) &&
@@ -265,13 +265,13 @@ namespace RENSARIX.Core.ViewModels
 						TypeIdentifier = TableRowType.CustomActionInputDataRow,
 						Model = customAction,
 						Input = customAction.Value,
-						Placeholder = Localization.GetString(StringKey.OtherNotesPlaceholderText)
+						Placeholder = Localization.GetString(StringKey.AddCaseLog_CustomAction_Placeholder)
 					};
 
 					actionsSection.Add(customActionRow);
 				}
 
-				actionsSection.Footer = Localization.GetString(StringKey.NewActionButtonText);
+				actionsSection.Footer = Localization.GetString(StringKey.AddCaseLog_AddNewCell);
 				actionsSection.FooterTypeIdentifier = TableItemType.NewCell;
 			}
 
@@ -317,15 +317,15 @@ namespace RENSARIX.Core.ViewModels
 					var goToUrlAlert = new AlertMessage(this, HandleGoToUrl)
 					{
 						Body = string.Format(Localization.GetString(StringKey.OpenThisSiteAsrkPertTitle), action.TargetUrl),
-						Style = AlertViewStyle.DefaultView
+						Style = AlertViewStyle.Dialog
 					};
 
-					goToUrlAlert.AddButton(new AlertButton(Localization.GetString(StringKey.VisitThisSiteButtonTitle), AlertButtonStyle.DefaultStyle)
+					goToUrlAlert.AddButton(new AlertButton(Localization.GetString(StringKey.VisitThisSiteButtonTitle), AlertButtonStyle.Default)
 					{
 						Identifier = action.TargetUrl
 					});
 
-					goToUrlAlert.AddButton(new AlertButton(Localization.GetString(StringKey.AlertNevermindButtonTitle), AlertButtonStyle.CancelStyle));
+					goToUrlAlert.AddButton(new AlertButton(Localization.GetString(StringKey.AlertNevermindButtonTitle), AlertButtonStyle.Cancel));
 
 					this.ShowAlert(goToUrlAlert);
 				}
@@ -457,7 +457,7 @@ namespace RENSARIX.Core.ViewModels
 				TypeIdentifier = TableRowType.CustomActionInputDataRow,
 				Model = newData,
 				Input = newData.Value,
-				Placeholder = Localization.GetString(StringKey.OtherNotesPlaceholderText)
+				Placeholder = Localization.GetString(StringKey.AddCaseLog_CustomAction_Placeholder)
 			};
 
 			actionsSection.Add(customActionRow);
@@ -551,7 +551,7 @@ namespace RENSARIX.Core.ViewModels
 
 		protected override void HandleItemSelectedCommand(ITableRow tableRow)
 		{
-			if(tableRow is ButtonRow && (tableRow as ButtonRow).Title == Localization.GetString(StringKey.NewActionButtonText))
+			if(tableRow is ButtonRow && (tableRow as ButtonRow).Title == Localization.GetString(StringKey.AddCaseLog_AddNewCell))
 			{
 				var actionsSection = TableSource.Sections.First();
 
@@ -569,7 +569,7 @@ namespace RENSARIX.Core.ViewModels
 					TypeIdentifier = TableRowType.CustomActionInputDataRow,
 					Model = newData,
 					Input = newData.Value,
-					Placeholder = Localization.GetString(StringKey.OtherNotesPlaceholderText)
+					Placeholder = Localization.GetString(StringKey.AddCaseLog_CustomAction_Placeholder)
 				};
 
 				actionsSection.Insert(actionsSection.Rows.Count() - 1, customActionRow);

@@ -203,12 +203,12 @@ namespace RENSARIX.Core.ViewModels
                     {
                         var alert = new AlertMessage(this, null, OtherCategoryInputCommand)
                         {
-                            Style = AlertViewStyle.TextInput,
-                            Title = Localization.GetString(StringKey.CaseLogOtherCategoryAlertTitle),
-                            Body = Localization.GetString(StringKey.CaseLogOtherCategoryAlertBody),
+                            Style = AlertViewStyle.InputDialog,
+                            Title = Localization.GetString(StringKey.AddCaseLog_OtherCategoryDialog_Title),
+                            Body = Localization.GetString(StringKey.AddCaseLog_OtherCategoryDialog_Body),
                         };
                         alert.AddButtons(
-                            new AlertButton(Localization.GetString(StringKey.Cancel), AlertButtonStyle.Normal),
+                            new AlertButton(Localization.GetString(StringKey.Cancel), AlertButtonStyle.Cancel),
                             new AlertButton(Localization.GetString(StringKey.Submit), AlertButtonStyle.Default));
                         this.ShowAlert(alert);
 

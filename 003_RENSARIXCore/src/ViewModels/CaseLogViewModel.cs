@@ -104,10 +104,10 @@ namespace RENSARIX.Core.ViewModels
             ResourcesRepository = resourceRepository;
             CaseLogRepository = caseLogRepository;
 
-            CaseLogInstructionText = Localization.GetString(StringKey.CaseLogInstructionText);
-            RecentActivityText = Localization.GetString(StringKey.CaseLogRecentActivityText);
-            ExportText = Localization.GetString(StringKey.CaseLogExportText);
-            ViewTitle = Localization.GetString(StringKey.CaseLogTitle);
+            CaseLogInstructionText = Localization.GetString(StringKey.CaseLog_InstructionText);
+            RecentActivityText = Localization.GetString(StringKey.CaseLog_RecentActivityText);
+            ExportText = Localization.GetString(StringKey.CaseLog_ExportText);
+            ViewTitle = Localization.GetString(StringKey.CaseLog_ViewTitle);
         }
 
         private void HandleAddCaseLogCommand()
@@ -135,12 +135,12 @@ namespace RENSARIX.Core.ViewModels
                 // show alert
                 var msg = new AlertMessage(this)
                 {
-                    Style = AlertViewStyle.Default,
+                    Style = AlertViewStyle.Dialog,
                     Title = Localization.GetString(StringKey.Oops),
-                    Body = Localization.GetString(StringKey.CaseLogNoEntriesAlert),
+                    Body = Localization.GetString(StringKey.CaseLog_NoCasesBody),
                 };
 
-                msg.AddButtons(new AlertButton(Localization.GetString(StringKey.Okay))); 
+                msg.AddButtons(new AlertButton(Localization.GetString(StringKey.OK))); 
 
                 this.ShowAlert(msg);
                 return;

@@ -22,7 +22,7 @@ namespace RENSARIX.Core.ViewModels
 			ContactsRepository = contactsRepository;
 			WebBrowserTask = webBrowserTask;
 			PhoneCallTask = phoneCallTask;
-			ViewTitle = Localization.GetString(StringKey.ContactPageTitle);
+			ViewTitle = Localization.GetString(StringKey.ContactUs_ViewTitle);
 		}
 
 		protected override async void LoadTableData()

@@ -31,8 +31,8 @@ namespace RENSARIX.Core.ViewModels
 		public HomeViewModel(IHomeRepository homeItemsRepository)
 		{
 			HomeItemsRepository = homeItemsRepository;	
-			ViewTitle = Localization.GetString(StringKey.HomeViewTitle);
-			DojTermsText = Localization.GetString(StringKey.HomeDojTerms);
+			ViewTitle = Localization.GetString(StringKey.Home_ViewTitle);
+			DojTermsText = Localization.GetString(StringKey.DOJTermsText);
 		}
 		
 		string _dojTermsText;
@@ -147,7 +147,7 @@ namespace RENSARIX.Core.ViewModels
 					}
 				}
 
-				Mvx.Resolve<IMvxMessenger>().Publish(new NotificationRefreshMessage(new Notification()));
+				Mvx.Resolve<IMvxMessenger>().Publish(new NotificationRefreshMessage(new RENSARIX.Common.Models.Notification()));
 			}
 		}
 		
@@ -210,7 +210,7 @@ namespace RENSARIX.Core.ViewModels
 		void HandleShowSettingsCommand ()
 		{			
 			var presentationArgs = new PresentationArgs(PresentationContext.Root);
-			var settingsInitModel = new SettingsInitModel(fromHome: false, fromTutorial: false);
+			var settingsInitModel = new SettingsInitModel(showStateEdit: false, closeOnSelect: false);
 			ShowViewModel<SettingsViewModel>(settingsInitModel.ToBundle(), presentationArgs.ToBundle());
 		}
 		

@@ -5,7 +5,6 @@ using RENSARIX.Repository;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Plugins.Messenger;
 using MvvmCross.Platform;
-using Eltalia.MvvmCross.ViewModels;
 using Eltalia.MvvmCross.Tables;
 using Eltalia.MvvmCross.Plugins.Localization;
 using Eltalia.MvvmCross.Plugins.Alerts;
@@ -144,8 +143,8 @@ namespace RENSARIX.Core.ViewModels
 
         void HandleSkipCommand()
         {
-            var title = Localization.GetString(StringKey.quizzesSkipTitle);
-            var body = Localization.GetString(StringKey.quizzesSkipBody);
+            var title = Localization.GetString(StringKey.QuizzSkip_Title);
+            var body = Localization.GetString(StringKey.QuizzSkip_Text);
 
             var message = new AlertMessage(
                     this,
@@ -153,12 +152,12 @@ namespace RENSARIX.Core.ViewModels
                 )
             {
                 Body = body,
-                Style = AlertViewStyle.Alert,
+                Style = AlertViewStyle.Dialog,
                 Title = title
             };
 
-            message.AddButton(new AlertButton(Localization.GetString(StringKey.close), AlertButtonStyle.Cancel));
-            message.AddButton(new AlertButton(Localization.GetString(StringKey.quizzesSkipAction), AlertButtonStyle.Default));
+            message.AddButton(new AlertButton(Localization.GetString(StringKey.Close), AlertButtonStyle.Cancel));
+            message.AddButton(new AlertButton(Localization.GetString(StringKey.Skip), AlertButtonStyle.Default));
 
             this.ShowAlert(message);
         }
@@ -171,15 +170,15 @@ namespace RENSARIX.Core.ViewModels
 
             if (Profile.IsTutorialCompleted)
             {
-                title = Localization.GetString(StringKey.quizzesQuitTutorialTitle);
-                body = Localization.GetString(StringKey.quizzesQuitTutorialBody);
-                actionText = Localization.GetString(StringKey.quizzesQuitTutorialAction);
+                title = Localization.GetString(StringKey.QuizzQuitOnboard_Title);
+                body = Localization.GetString(StringKey.QuizzQuitOnboard_Text);
+                actionText = Localization.GetString(StringKey.QuizzQuitOnboardButton_Title);
             }
             else
             {
-                title = Localization.GetString(StringKey.quizzesQuitTitle);
-                body = Localization.GetString(StringKey.quizzesQuitBody);
-                actionText = Localization.GetString(StringKey.quizzesQuitAction);
+                title = Localization.GetString(StringKey.QuizzQuit_Title);
+                body = Localization.GetString(StringKey.QuizzQuit_Text);
+                actionText = Localization.GetString(StringKey.QuizzQuitButton_Title);
             }
 
             var message = new AlertMessage(
@@ -188,11 +187,11 @@ namespace RENSARIX.Core.ViewModels
                 )
             {
                 Body = body,
-                Style = AlertViewStyle.Alert,
+                Style = AlertViewStyle.Dialog,
                 Title = title
             };
 
-            message.AddButton(new AlertButton(Localization.GetString(StringKey.close), AlertButtonStyle.Cancel));
+            message.AddButton(new AlertButton(Localization.GetString(StringKey.Close), AlertButtonStyle.Cancel));
             message.AddButton(new AlertButton(actionText, AlertButtonStyle.Default));
 
             this.ShowAlert(message);
@@ -200,8 +199,8 @@ namespace RENSARIX.Core.ViewModels
 
         void HandleAlertEvent(AlertButton button)
         {
-            if(button.Title == Localization.GetString(StringKey.quizzesQuitAction) ||
-               button.Title == Localization.GetString(StringKey.quizzesQuitTutorialAction))
+            if(button.Title == Localization.GetString(StringKey.QuizzQuitButton_Title) ||
+               button.Title == Localization.GetString(StringKey.QuizzQuitOnboardButton_Title))
             {
                 var isCompletedBefore = Profile.IsTutorialCompleted;
 
@@ -233,7 +232,7 @@ namespace RENSARIX.Core.ViewModels
                     ShowViewModel<DashboardViewModel>(null, presenatation.ToBundle());
                 }
             }
-            else if (button.Title == Localization.GetString(StringKey.quizzesSkipAction))
+            else if (button.Title == Localization.GetString(StringKey.Skip))
             {
                 GoToNext(false, true);
             }

@@ -56,7 +56,7 @@ namespace RENSARIX.Core.ViewModels
 
         public QuizzesViewModel()
         {
-            ViewTitle = Localization.GetString(StringKey.quizzes);
+            ViewTitle = Localization.GetString(StringKey.Quizzes_ViewTitle);
         }
 
         protected async override void LoadTableData()

@@ -17,7 +17,7 @@ namespace RENSARIX.Core.ViewModels
 		{
 			ResourcesRepository = resourcesRepository;
 			WebBrowserTask = webBrowserTask;
-			ViewTitle = Localization.GetString(StringKey.ResourcesPageTitle);
+			ViewTitle = Localization.GetString(StringKey.Resources_ViewTitle);
 		}
 
 		protected override async void LoadTableData()

@@ -332,9 +332,9 @@ namespace RENSARIX.Core.ViewModels
 
 			if (logs == null || logs.Count == 0) {
 				var alert = new AlertMessage (this, null) {
-					Style = AlertViewStyle.Default,
-					Title = Localization.GetString (StringKey.ExportAlertTitle),
-					Body = Localization.GetString (StringKey.ExportAlertBody),
+					Style = AlertViewStyle.Dialog,
+					Title = Localization.GetString (StringKey.CaseLog_NoCasesTitle),
+					Body = Localization.GetString (StringKey.CaseLog_NoCasesBody),
 				};
 				alert.AddButtons (new AlertButton (Localization.GetString (StringKey.OK), AlertButtonStyle.Cancel));
 				this.ShowAlert (alert);

@@ -21,7 +21,7 @@ namespace RENSARIX.Core.ViewModels
         )
         {
             QuestionsRepository = questionsRepository;
-            ViewTitle = Localization.GetString(StringKey.VictimQuizViewTitle);
+            ViewTitle = Localization.GetString(StringKey.VictimQuiz_ToolbarTitle);
         }
 
         protected override async void LoadTableData()

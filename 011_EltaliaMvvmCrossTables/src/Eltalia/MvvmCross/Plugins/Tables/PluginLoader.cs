@@ -5,8 +5,8 @@
 namespace Eltalia.MvvmCross.Plugins.Tables
 
 {
-    using MvvmCross.Platform;
-    using MvvmCross.Platform.Plugins;
+    using global::MvvmCross.Platform;
+    using global::MvvmCross.Platform.Plugins;
 
     public class PluginLoader : IMvxPluginLoader
     {
