@@ -12,9 +12,10 @@ namespace RENSARIX.Core
 {
 	public class BaseService
 	{
-		private string ServerURL = "http://203.0.113.10:3000/v1"; // Should be the only thing that need to be changed between environments
+		public static string ServerAddress { get; set; } = "http://203.0.113.10:3000"; // Should be the only thing that need to be changed between environments
+		private string ServerURL => ServerAddress + ApiVersion;
 		private string ApiVersion = "/v1";
-		private string ServerUrlWithoutApiV = "http://203.0.113.10:3000";
+		private string ServerUrlWithoutApiV => ServerAddress;
 		protected async Task<T> AuthenticatedPost<T>(string path, object postData, int timeoutSeconds = 70) where T : new()
 		{
 			try {
@@ -93,6 +94,8 @@ namespace RENSARIX.Core
 					}
 				}
 				var request = new HttpRequestMessage(HttpMethod.Get, new Uri(requestUri));
+				var authToken = await GetAuthToken();
+				request.Headers.Add("authToken", String.Format("{0}", authToken));
 				try
 				{
 					var response = await client.SendAsync(request);
