@@ -1,0 +1,82 @@
+// Stands in for 004/src/AndroidPushNotificationService.cs: instead of subscribing the device to
+// Firebase Cloud Messaging topics it records and prints the subscriptions; saving a received
+// notification is delegated to Core's BasePushNotificationService, as on Android.
+
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using RENSARIX.Core.RestService;
+
+namespace RENSARIX.Host.Platform
+{
+    public class HostPushNotificationService : BasePushNotificationService, IPushNotificationService
+    {
+        private readonly TextWriter _output;
+
+        public HostPushNotificationService(TextWriter output)
+        {
+            _output = output;
+        }
+
+        /// <summary>The device ids passed to SubscribeToGlobalPush (each joins the "all" topic, as on Android).</summary>
+        public List<string> GlobalSubscriptions { get; } = new List<string>();
+
+        /// <summary>Region topics passed to SubscribeToLocalPush, in order.</summary>
+        public List<string> RegionSubscriptions { get; } = new List<string>();
+
+        /// <summary>Region topics passed to UnsubscribeFromLocalPush, in order.</summary>
+        public List<string> RegionUnsubscriptions { get; } = new List<string>();
+
+        /// <summary>Topics the device is subscribed to now ("all" once subscribed globally).</summary>
+        public IReadOnlyList<string> CurrentTopics
+        {
+            get
+            {
+                lock (_topics) { return _topics.ToList(); }
+            }
+        }
+
+        private readonly List<string> _topics = new List<string>();
+
+        public void SubscribeToGlobalPush(string deviceId)
+        {
+            lock (_topics)
+            {
+                GlobalSubscriptions.Add(deviceId);
+                if (!_topics.Contains("all")) _topics.Add("all");
+            }
+            _output.WriteLine("[push] subscribe topic all (device " + deviceId + ")");
+        }
+
+        public void SubscribeToLocalPush(string localTopic)
+        {
+            lock (_topics)
+            {
+                RegionSubscriptions.Add(localTopic);
+                if (!_topics.Contains(localTopic)) _topics.Add(localTopic);
+            }
+            _output.WriteLine("[push] subscribe topic " + localTopic);
+        }
+
+        public void UnsubscribeFromLocalPush(string localTopic)
+        {
+            lock (_topics)
+            {
+                RegionUnsubscriptions.Add(localTopic);
+                _topics.Remove(localTopic);
+            }
+            _output.WriteLine("[push] unsubscribe topic " + localTopic);
+        }
+
+        public bool IsAndroid()
+        {
+            return false;
+        }
+
+        void IPushNotificationService.SaveNotification(string title, string body, string location)
+        {
+            _output.WriteLine("[push] save notification \"" + title + "\"");
+            base.SaveNotification(title, body, location);
+        }
+    }
+}
