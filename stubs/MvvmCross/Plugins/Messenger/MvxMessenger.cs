@@ -73,9 +73,10 @@ namespace MvvmCross.Plugins.Messenger
     }
 
     /// <summary>
-    /// Keeps subscriptions until they are unsubscribed or their token is disposed. There is no UI
-    /// thread here, so SubscribeOnMainThread is the same as Subscribe. Publish delivers to a snapshot
-    /// of the subscribers, so a handler may unsubscribe while being delivered to.
+    /// Keeps subscriptions until they are unsubscribed or their token is disposed. SubscribeOnMainThread
+    /// delivers on the SynchronizationContext current when subscribing (the UI thread's), inline when
+    /// published there, else posted to it; without one it is the same as Subscribe. Publish delivers to
+    /// a snapshot of the subscribers, so a handler may unsubscribe while being delivered to.
     /// </summary>
     public class MvxMessenger : IMvxMessenger
     {
@@ -113,13 +114,28 @@ namespace MvvmCross.Plugins.Messenger
         public MvxSubscriptionToken SubscribeOnMainThread<TMessage>(Action<TMessage> deliveryAction, MvxReference reference = MvxReference.Weak, string tag = null)
             where TMessage : MvxMessage
         {
-            return Subscribe(deliveryAction, reference, tag);
+            var ui = System.Threading.SynchronizationContext.Current;
+            if (ui == null || deliveryAction == null)
+            {
+                return Subscribe(deliveryAction, reference, tag);
+            }
+            return Subscribe<TMessage>(message =>
+            {
+                if (System.Threading.SynchronizationContext.Current == ui)
+                {
+                    deliveryAction(message);
+                }
+                else
+                {
+                    ui.Post(_ => deliveryAction(message), null);
+                }
+            }, reference, tag);
         }
 
         public MvxSubscriptionToken SubscribeOnMainThread<TMessage>(Action<TMessage> deliveryAction, string tag)
             where TMessage : MvxMessage
         {
-            return Subscribe(deliveryAction, MvxReference.Weak, tag);
+            return SubscribeOnMainThread(deliveryAction, MvxReference.Weak, tag);
         }
 
         public void Unsubscribe<TMessage>(MvxSubscriptionToken subscriptionToken)
