@@ -24,7 +24,8 @@ namespace RENSARIX.Host
             "  show                      print the current screen again\n" +
             "  tab N                     select dashboard tab N\n" +
             "  tap S R                   select row R of section S (ItemSelectedCommand)\n" +
-            "  run NAME [text]           execute the screen's command NAME (text as parameter)\n" +
+            "  run NAME [text]           execute the screen's command NAME (text as parameter;\n" +
+            "                            a row command takes [TABLE] S R, e.g. SearchResults 0 1)\n" +
             "  row S R NAME [text]       execute command NAME of row S.R\n" +
             "  set NAME VALUE            set the screen's property NAME\n" +
             "  rowset S R NAME VALUE     set property NAME of row S.R (e.g. Checked true, Input ..., Date 2024-05-01)\n" +
@@ -204,7 +205,13 @@ namespace RENSARIX.Host
             }
             object parameter = null;
             var parameterType = ScreenReflection.CommandParameterType(property);
-            if (parameterText != null)
+            if (parameterText != null && parameterType != null && typeof(ITableRow).IsAssignableFrom(parameterType))
+            {
+                // A row command of the screen (e.g. SearchItemSelectedCommand) takes "[TABLE] S R": row
+                // S.R of the screen's table TABLE (e.g. SearchResults), by default of its TableSource.
+                parameter = TableRow(target, parameterText.Split((char[])null, StringSplitOptions.RemoveEmptyEntries));
+            }
+            else if (parameterText != null)
             {
                 parameter = Convert(parameterText, parameterType ?? typeof(string));
             }
@@ -320,6 +327,32 @@ namespace RENSARIX.Host
                 throw new CommandException("no row " + row + " in section " + section + (sections[section].Count == 0 ? " (it is empty)" : " (0.." + (sections[section].Count - 1) + ")"));
             }
             return sections[section][row];
+        }
+
+        private static object TableRow(object target, string[] words)
+        {
+            var table = target as BaseTableViewModel;
+            if (table == null || words.Length < 2)
+            {
+                throw new CommandException("usage: run NAME [TABLE] S R");
+            }
+            if (words.Length == 2)
+            {
+                return Item(table, new[] { "row" }.Concat(words).ToArray(), 1);
+            }
+            var other = ScreenReflection.OtherTables(table).FirstOrDefault(t => string.Equals(t.Key, words[0], StringComparison.OrdinalIgnoreCase));
+            if (other.Value == null)
+            {
+                throw new CommandException("no table " + words[0] + " on " + table.GetType().Name);
+            }
+            var sections = (other.Value.Sections ?? Enumerable.Empty<ITableSection>()).ToList();
+            var section = Index(words, 1, "TABLE S R");
+            var row = Index(words, 2, "TABLE S R");
+            if (section >= sections.Count || row >= (sections[section].Rows ?? Enumerable.Empty<ITableRow>()).Count())
+            {
+                throw new CommandException("no row " + section + "." + row + " in " + other.Key);
+            }
+            return sections[section].Rows.ElementAt(row);
         }
 
         private static int Index(string[] words, int at, string usage)

@@ -96,22 +96,11 @@ namespace RENSARIX.Host
             var table = viewModel as BaseTableViewModel;
             if (table != null)
             {
-                var sections = ScreenReflection.TableSections(table);
-                for (var s = 0; s < sections.Count; s++)
+                PrintSections(output, indent, string.Empty, ScreenReflection.TableSections(table));
+                // Other tables of the screen (e.g. AddCaseLogView's search results list).
+                foreach (var other in ScreenReflection.OtherTables(table))
                 {
-                    var line = indent + "section " + s;
-                    var headerFooter = sections[s] as TableHeaderFooterSection;
-                    if (headerFooter != null)
-                    {
-                        if (!string.IsNullOrEmpty(headerFooter.Header)) line += " header " + ScreenReflection.Short(headerFooter.Header, 60);
-                        if (!string.IsNullOrEmpty(headerFooter.Footer)) line += " footer " + ScreenReflection.Short(headerFooter.Footer, 60);
-                    }
-                    output.WriteLine(line);
-                    var rows = (sections[s].Rows ?? Enumerable.Empty<ITableRow>()).ToList();
-                    for (var r = 0; r < rows.Count; r++)
-                    {
-                        output.WriteLine(indent + "  " + s + "." + r + " " + rows[r].TypeIdentifier + DescribeItem(rows[r]));
-                    }
+                    PrintSections(output, indent, other.Key + " ", other.Value.Sections == null ? new ITableSection[0] : other.Value.Sections.ToList());
                 }
                 return;
             }
@@ -124,6 +113,26 @@ namespace RENSARIX.Host
                 foreach (var item in list)
                 {
                     output.WriteLine(indent + "  0." + r++ + " " + item.GetType().Name + DescribeItem(item));
+                }
+            }
+        }
+
+        private static void PrintSections(TextWriter output, string indent, string name, System.Collections.Generic.IReadOnlyList<ITableSection> sections)
+        {
+            for (var s = 0; s < sections.Count; s++)
+            {
+                var line = indent + name + "section " + s;
+                var headerFooter = sections[s] as TableHeaderFooterSection;
+                if (headerFooter != null)
+                {
+                    if (!string.IsNullOrEmpty(headerFooter.Header)) line += " header " + ScreenReflection.Short(headerFooter.Header, 60);
+                    if (!string.IsNullOrEmpty(headerFooter.Footer)) line += " footer " + ScreenReflection.Short(headerFooter.Footer, 60);
+                }
+                output.WriteLine(line);
+                var rows = (sections[s].Rows ?? Enumerable.Empty<ITableRow>()).ToList();
+                for (var r = 0; r < rows.Count; r++)
+                {
+                    output.WriteLine(indent + "  " + s + "." + r + " " + rows[r].TypeIdentifier + DescribeItem(rows[r]));
                 }
             }
         }

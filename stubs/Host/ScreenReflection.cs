@@ -47,6 +47,14 @@ namespace RENSARIX.Host
             return sections == null ? new List<ITableSection>() : sections.ToList();
         }
 
+        /// <summary>The screen's public TableSource properties other than TableSource (e.g. SearchResults), by name.</summary>
+        public static IEnumerable<KeyValuePair<string, TableSource>> OtherTables(BaseTableViewModel viewModel)
+        {
+            return viewModel.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance)
+                .Where(p => p.GetIndexParameters().Length == 0 && p.PropertyType == typeof(TableSource) && p.Name != "TableSource")
+                .Select(p => new KeyValuePair<string, TableSource>(p.Name, (TableSource)Get(viewModel, p)));
+        }
+
         /// <summary>For a view model without a table: the public list whose items its ItemSelectedCommand takes.</summary>
         public static IEnumerable ItemList(object viewModel)
         {
@@ -156,6 +164,12 @@ namespace RENSARIX.Host
                     return Format(found);
                 }
             }
+            // A search result shows its category's title.
+            var category = value.GetType().GetProperty("Category", BindingFlags.Public | BindingFlags.Instance);
+            if (category != null && !IsSimple(category.PropertyType))
+            {
+                return Text(Get(value, category));
+            }
             var field = value.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance)
                 .FirstOrDefault(f => TextPropertyNames.Contains(f.Name) && f.FieldType == typeof(string) && f.GetValue(value) != null);
             return field != null ? (string)field.GetValue(value) : null;
@@ -163,7 +177,7 @@ namespace RENSARIX.Host
 
         /// <summary>
         /// "Name=value" for the object's readable simple public properties declared outside the
-        /// MvvmCross stand-in and the tables library (so Checked, Input, Date... but not Enabled or Id).
+        /// MvvmCross stand-in and the tables library, and an input row's Input (so Checked, Input, Date... but not Enabled or Id).
         /// Null and empty values are left out; stopAt leaves out properties declared on that type and its bases.
         /// </summary>
         public static IEnumerable<string> SimpleState(object target, Type stopAt = null)
@@ -180,7 +194,7 @@ namespace RENSARIX.Host
                 var declaring = property.DeclaringType;
                 if (property.GetIndexParameters().Length > 0 || property.GetMethod == null
                     || !IsSimple(property.PropertyType) || skipped.Contains(declaring)
-                    || declaring.Assembly == tablesAssembly || declaring.Assembly == mvxAssembly)
+                    || (declaring.Assembly == tablesAssembly && property.Name != "Input") || declaring.Assembly == mvxAssembly)
                 {
                     continue;
                 }
