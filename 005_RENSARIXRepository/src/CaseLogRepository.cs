@@ -125,7 +125,7 @@ namespace RENSARIX.Repository
 
                         foreach (var cat in contactsList)
                         {
-                            cat.Categories.AddRange(subCategories);
+                            cat.Categories.AddRange(subCategories.Except(cat.Categories));
                         }
 
                     }
@@ -152,7 +152,7 @@ namespace RENSARIX.Repository
                     var subCategoryLists = await MvvmCross.Platform.Mvx.Resolve<IResourceLoader>().LoadResource<List<CaseLogCategory>>("caseLogSubcategories", "json");
                     foreach (var item in subCategoryLists)
                     {
-                        _subCategories.Add(id, item.Categories);
+                        if (!_subCategories.ContainsKey(item.Id)) _subCategories.Add(item.Id, item.Categories);
                     }
                 }
 
