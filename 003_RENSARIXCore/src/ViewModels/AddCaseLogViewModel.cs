@@ -40,10 +40,17 @@ namespace RENSARIX.Core.ViewModels
 				RaisePropertyChanged(() => SearchText);
 
 				var now = DateTime.Now;
-				if (_lastSearchTextUpdate.AddMilliseconds(SEARCH_LATENCY) < now)
-					PerformSearch();
 				_lastSearchTextUpdate = now;
+				SearchAfterLatency(now);
 			}
+		}
+
+		// Searches once the text has not changed for SEARCH_LATENCY, so the last keystroke is searched too.
+		private async void SearchAfterLatency(DateTime update)
+		{
+			await Task.Delay(SEARCH_LATENCY);
+			if (_lastSearchTextUpdate == update)
+				PerformSearch();
 		}
 
 		public bool SearchBarFocused
