@@ -112,6 +112,15 @@ namespace RENSARIX.Core.ViewModels
 
         private void HandleAddCaseLogCommand()
         {
+            SubscribeToCaseLogSaved();
+
+            // show the case log modules
+            var presentationArgs = new PresentationArgs(PresentationContext.ModalNav);
+            ShowViewModel<AddCaseLogViewModel>(null, presentationArgs.ToBundle());
+        }
+
+        private void SubscribeToCaseLogSaved()
+        {
             var msgHub = Mvx.Resolve<IMvxMessenger>();
             if (_caseLogSavedToken != null)
             {
@@ -121,10 +130,6 @@ namespace RENSARIX.Core.ViewModels
             {
                 HandleCaseLogDataSavedMessage(msg);
             }, "DATAUPDATED");
-
-            // show the case log modules
-            var presentationArgs = new PresentationArgs(PresentationContext.ModalNav);
-            ShowViewModel<AddCaseLogViewModel>(null, presentationArgs.ToBundle());
         }
 
         private void HandleExportCaseLogCommand()
@@ -279,6 +284,7 @@ namespace RENSARIX.Core.ViewModels
                 {
                     var presentationArgs = new PresentationArgs(PresentationContext.ModalNav);
                     var initModel = new CaseLogCategoryInitModel(null, caseLog, null, null, false);
+                    SubscribeToCaseLogSaved();
 
                     ShowViewModel<CaseLogActionsViewModel>(initModel.ToBundle(), presentationArgs.ToBundle());
                 }
