@@ -285,6 +285,8 @@ namespace RENSARIX.Core.ViewModels
 
                 this.ShowViewModel<CaseLogActionsViewModel>(initObj.ToBundle(), presentationArgs.ToBundle());
             }
+            // the next screen has its own copy; coming back here to pick again starts from this screen's path
+            _userCaseLog.Categories.RemoveAt(_userCaseLog.Categories.Count - 1);
         }
 
 
