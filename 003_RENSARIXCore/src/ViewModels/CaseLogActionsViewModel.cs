@@ -222,7 +222,7 @@ namespace RENSARIX.Core.ViewModels
 						Selectable = true,
 						Model = action,
 						Checked = action.ActionTaken,
-						Date = DateTime.Now
+						Date = action.ActionTakenDate ?? DateTime.Now
 					};
 
 					actionsSection.Add(row);
@@ -342,7 +342,7 @@ namespace RENSARIX.Core.ViewModels
 						Model = subAction,
 						IndentationLevel = actionRow.IndentationLevel + 1,
 						Checked = subAction.ActionTaken,
-						Date = DateTime.Now
+						Date = subAction.ActionTakenDate ?? DateTime.Now
 					};
 
 					actionsSection.Insert(subRowIndex++, subActionRow);
@@ -485,6 +485,8 @@ namespace RENSARIX.Core.ViewModels
 				}
 
 				_userCaseLog.CustomActions.RemoveAll(x => x.Value == null || x.Value.Trim() == string.Empty);
+				_userCaseLog.PhoneNumber = PhoneNumber;
+				_userCaseLog.PhoneNumberDisplayName = PhoneNumberDisplayName;
 
 				try
 				{
