@@ -27,7 +27,7 @@ namespace RENSARIX.Core
 					if (!string.IsNullOrEmpty(action.Notes.Value))
 						snapshot += "\n\t\t- " + action.Notes.Title + ": " + action.Notes.Value;
 
-					foreach (var followupAction in action.Actions)
+					foreach (var followupAction in action.Actions.Where(x => x.ActionTaken))
 					{
 						snapshot += "\n\t\t* " + followupAction.Title;
 						if (followupAction.ActionTakenDate != null)
