@@ -18,7 +18,7 @@ namespace RENSARIX.Core.ViewModels
 
 		void HandleShowAvatarCommand()
 		{
-			ShowViewModel<EditAvatarViewModel>(new { IsNew = true });
+			ShowViewModel<EditAvatarViewModel>(new { onboarding = true });
 			OnNavigatedForward();
 		}
 	}
