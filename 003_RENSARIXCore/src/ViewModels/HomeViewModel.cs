@@ -296,7 +296,7 @@ namespace RENSARIX.Core.ViewModels
 			
 		protected override void HandleItemSelectedCommand (ITableRow tableRow)
 		{
-			if (tableRow is ActionHomeAvatarRow<IProfile>)
+			if (tableRow is ActionHomeAvatarRow<QuizResults>)
 			{
 				HandleShowScoreInfoCommand();
 				return;
