@@ -155,7 +155,7 @@ namespace RENSARIX.Repository
             var items = allItems.ToList();
             items.Remove(quizz);
             quizz.BadAnswersCount = 0;
-            quizz.CurrentStep = 1;
+            quizz.CurrentStep = 0;
             quizz.GoodAnswersCount = 0;
             quizz.IsComplete = false;
             quizz.OKAnswersCount = 0;
