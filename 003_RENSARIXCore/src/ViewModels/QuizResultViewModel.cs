@@ -41,14 +41,14 @@ namespace RENSARIX.Core.ViewModels
 
         public async override void Start()
         {
-            base.Start();
-
             tutorialCompleted = Profile.IsTutorialCompleted;
 
             if(!tutorialCompleted)
             {
                 Profile.IsTutorialCompleted = true;
             }
+
+            base.Start();
 
             if (Profile.IsOutOfDate)
             {
