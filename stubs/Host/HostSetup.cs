@@ -230,7 +230,7 @@ namespace RENSARIX.Host
             }
         }
 
-        /// <summary>The messenger subscriptions BaseView, NotificationsFragment make (here once, for whichever screen is on top).</summary>
+        /// <summary>The messenger subscriptions BaseView, NotificationsFragment, QuizzesView make (here once, for whichever screen is on top).</summary>
         private void SubscribeAsViews()
         {
             var messenger = Mvx.Resolve<IMvxMessenger>();
@@ -243,6 +243,19 @@ namespace RENSARIX.Host
                 m => Ui.RunOnUiThread(() => OnShowQuizzesList(m)), MvxReference.Strong));
             _tokens.Add(messenger.SubscribeOnMainThread<NotificationRefreshMessage>(
                 m => Ui.RunOnUiThread(OnNotificationsRefreshed), MvxReference.Strong));
+            _tokens.Add(messenger.SubscribeOnMainThread<QuizzesUpdateMessage>(
+                m => Ui.RunOnUiThread(() => OnQuizzesUpdated(m)), MvxReference.Strong));
+        }
+
+        /// <summary>QuizzesView.OnUpdateQuizzes: each open quizzes screen reloads, on the complete list for a completed quiz.</summary>
+        private void OnQuizzesUpdated(QuizzesUpdateMessage message)
+        {
+            var sender = message.Sender as Quiz;
+            SelectedQuizzes? newSelection = sender != null && sender.IsComplete ? SelectedQuizzes.Completed : default(SelectedQuizzes?);
+            foreach (var quizzes in Presenter.Stack.OfType<QuizzesViewModel>())
+            {
+                quizzes.ReloadTable(newSelection);
+            }
         }
 
         /// <summary>BaseView.OnResume (and HomeFragment.OnResume for a dashboard on its home tab).</summary>
