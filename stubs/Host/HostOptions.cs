@@ -14,8 +14,8 @@ namespace RENSARIX.Host
         public const string Usage =
             "usage: RENSARIX.Host [--server URL] [--data DIR] [--assets DIR] [--quiz ID]";
 
-        /// <summary>Server address without the /v1 suffix (e.g. http://127.0.0.1:5080); null keeps BaseService's default.</summary>
-        public string Server { get; set; }
+        /// <summary>Server address without the /v1 suffix: the stand-in server on this machine unless --server names another.</summary>
+        public string Server { get; set; } = "http://127.0.0.1:5080";
 
         /// <summary>The app's files folder: cache.db and the file plugin's files. Default ./run-data.</summary>
         public string DataFolder { get; set; } = "run-data";
