@@ -1,3 +1,5 @@
+// Stand-in for the RENSARIX app server, written for this project: options, data, state and the /v1
+// endpoints that BaseService and its subclasses call, served on 127.0.0.1 only.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
