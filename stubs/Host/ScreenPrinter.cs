@@ -7,6 +7,7 @@ using System.Linq;
 using Eltalia.MvvmCross.Tables;
 using MvvmCross.Core.ViewModels;
 using RENSARIX.Core;
+using RENSARIX.Common.Models;
 using RENSARIX.Core.ViewModels;
 
 namespace RENSARIX.Host
@@ -141,6 +142,8 @@ namespace RENSARIX.Host
         {
             var model = ScreenReflection.RowModel(item);
             var text = ScreenReflection.Text(model ?? item);
+            var explanation = (item as TableRow)?.TypeIdentifier == TableRowType.QuizzExplanationRow ? (model as QuizAnswer)?.Explanation : null;
+            text = explanation ?? text;
             var result = string.IsNullOrEmpty(text) ? string.Empty : " " + ScreenReflection.Short(text, 70);
             var state = ScreenReflection.SimpleState(item).Take(6).ToList();
             if (string.IsNullOrEmpty(text) && model != null && !ScreenReflection.IsSimple(model.GetType()))

@@ -192,18 +192,20 @@ namespace RENSARIX.Host
             foreach (var property in target.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance))
             {
                 var declaring = property.DeclaringType;
+                // A model the screen binds (e.g. the quiz's current question) shows its text.
+                var isModel = property.PropertyType.Assembly == typeof(RENSARIX.Common.Models.Quiz).Assembly && property.PropertyType.IsClass;
                 if (property.GetIndexParameters().Length > 0 || property.GetMethod == null
-                    || !IsSimple(property.PropertyType) || skipped.Contains(declaring)
+                    || !(IsSimple(property.PropertyType) || isModel) || skipped.Contains(declaring)
                     || (declaring.Assembly == tablesAssembly && property.Name != "Input") || declaring.Assembly == mvxAssembly)
                 {
                     continue;
                 }
-                var value = Get(target, property);
+                var value = isModel ? Text(Get(target, property)) : Get(target, property);
                 if (value == null || (value is string && ((string)value).Length == 0))
                 {
                     continue;
                 }
-                yield return property.Name + "=" + Short(Format(value), 40, quote: value is string);
+                yield return property.Name + "=" + Short(Format(value), isModel ? 120 : 40, quote: value is string);
             }
         }
 
