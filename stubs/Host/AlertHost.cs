@@ -20,20 +20,11 @@ namespace RENSARIX.Host
             _output = output;
         }
 
-        /// <summary>Alerts not answered yet, oldest first; the last one is on top (answered first).</summary>
-        public IReadOnlyList<AlertMessage> Pending
-        {
-            get { lock (_pending) { return _pending.ToList(); } }
-        }
-
         /// <summary>The alert on top, or null.</summary>
         public AlertMessage Current
         {
             get { lock (_pending) { return _pending.LastOrDefault(); } }
         }
-
-        /// <summary>Every alert shown so far (for tests).</summary>
-        public List<AlertMessage> Shown { get; } = new List<AlertMessage>();
 
         /// <summary>Shows an alert: it becomes the top pending one (printed in full with the screen).</summary>
         public void Show(AlertMessage message)
@@ -41,7 +32,6 @@ namespace RENSARIX.Host
             lock (_pending)
             {
                 _pending.Add(message);
-                Shown.Add(message);
             }
             _output.WriteLine("[alert] opened: " + message.Title);
         }

@@ -36,13 +36,6 @@ namespace RENSARIX.Host
             _output = output;
         }
 
-        /// <summary>
-        /// When true, a request whose PresentationArgs have Context Root or ClearBackStack empties the
-        /// stack first. Off by default: the Android presenter ignores both (only DashboardView's
-        /// single-task launch mode clears what is above an open dashboard).
-        /// </summary>
-        public bool RootContextClearsStack { get; set; }
-
         /// <summary>Called on the UI thread after a screen became the top one (BaseView.OnResume).</summary>
         public Action<IMvxViewModel> Resumed { get; set; }
 
@@ -77,15 +70,8 @@ namespace RENSARIX.Host
             }
         }
 
-        /// <summary>Every request handed to ShowViewModel, in order (for tests).</summary>
-        public List<MvxViewModelRequest> Requests { get; } = new List<MvxViewModelRequest>();
-
-        /// <summary>Every hint handed to ChangePresentation, in order (for tests).</summary>
-        public List<MvxPresentationHint> Hints { get; } = new List<MvxPresentationHint>();
-
         public bool ShowViewModel(MvxViewModelRequest request)
         {
-            lock (Requests) { Requests.Add(request); }
             System.Threading.Interlocked.Increment(ref _pendingShows);
             // Like StartActivity: the new screen is created later, on the UI thread.
             _ui.Post(_ => { System.Threading.Interlocked.Decrement(ref _pendingShows); Show(request); }, null);
@@ -94,7 +80,6 @@ namespace RENSARIX.Host
 
         public bool ChangePresentation(MvxPresentationHint hint)
         {
-            lock (Hints) { Hints.Add(hint); }
             _ui.RunOnUiThread(() => Change(hint));
             return true;
         }
@@ -186,18 +171,6 @@ namespace RENSARIX.Host
 
         private void Show(MvxViewModelRequest request)
         {
-            var args = request.PresentationValues.ToPresentationArgs();
-            if (RootContextClearsStack && args != null && (args.Context == PresentationContext.Root || args.ClearBackStack))
-            {
-                while (_stack.Count > 0)
-                {
-                    var removed = _stack[_stack.Count - 1];
-                    _stack.RemoveAt(_stack.Count - 1);
-                    Forget(removed);
-                    _output.WriteLine("[screen] - " + removed.GetType().Name);
-                }
-            }
-
             if (request.ViewModelType == typeof(DashboardViewModel))
             {
                 // DashboardView is launched single-task: an open dashboard is brought to the front,
@@ -225,7 +198,7 @@ namespace RENSARIX.Host
                 return;
             }
             _stack.Add(viewModel);
-            _output.WriteLine("[screen] + " + viewModel.GetType().Name + Describe(args));
+            _output.WriteLine("[screen] + " + viewModel.GetType().Name + Describe(request.PresentationValues.ToPresentationArgs()));
             Created(viewModel);
             ScreenCreated?.Invoke(viewModel);
             Resume(viewModel);

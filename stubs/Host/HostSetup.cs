@@ -104,14 +104,6 @@ namespace RENSARIX.Host
         /// <summary>The app object, once started.</summary>
         public App App { get; private set; }
 
-        /// <summary>Creates a host and starts the app; see <see cref="Start"/>.</summary>
-        public static HostSetup StartNew(HostOptions options, TextWriter output)
-        {
-            var host = new HostSetup(options, output);
-            host.Start();
-            return host;
-        }
-
         /// <summary>
         /// Runs the setup and the app start on the UI context, then pumps until idle. Returns false
         /// if the app was still busy after the bounded wait.

@@ -27,44 +27,21 @@ namespace RENSARIX.Host.Platform
         /// <summary>Region topics passed to UnsubscribeFromLocalPush, in order.</summary>
         public List<string> RegionUnsubscriptions { get; } = new List<string>();
 
-        /// <summary>Topics the device is subscribed to now ("all" once subscribed globally).</summary>
-        public IReadOnlyList<string> CurrentTopics
-        {
-            get
-            {
-                lock (_topics) { return _topics.ToList(); }
-            }
-        }
-
-        private readonly List<string> _topics = new List<string>();
-
         public void SubscribeToGlobalPush(string deviceId)
         {
-            lock (_topics)
-            {
-                GlobalSubscriptions.Add(deviceId);
-                if (!_topics.Contains("all")) _topics.Add("all");
-            }
+            lock (GlobalSubscriptions) { GlobalSubscriptions.Add(deviceId); }
             _output.WriteLine("[push] subscribe topic all (device " + deviceId + ")");
         }
 
         public void SubscribeToLocalPush(string localTopic)
         {
-            lock (_topics)
-            {
-                RegionSubscriptions.Add(localTopic);
-                if (!_topics.Contains(localTopic)) _topics.Add(localTopic);
-            }
+            lock (RegionSubscriptions) { RegionSubscriptions.Add(localTopic); }
             _output.WriteLine("[push] subscribe topic " + localTopic);
         }
 
         public void UnsubscribeFromLocalPush(string localTopic)
         {
-            lock (_topics)
-            {
-                RegionUnsubscriptions.Add(localTopic);
-                _topics.Remove(localTopic);
-            }
+            lock (RegionUnsubscriptions) { RegionUnsubscriptions.Add(localTopic); }
             _output.WriteLine("[push] unsubscribe topic " + localTopic);
         }
 
