@@ -32,6 +32,7 @@ namespace RENSARIX.Host
             "  answer N [text]           press button N of the open alert (text for an input alert)\n" +
             "  back                      the back key\n" +
             "  push TITLE | BODY         receive a push notification\n" +
+            "  push KEY=VALUE ...        receive a data message (quizId=.. or id=.., message_title=..)\n" +
             "  help, quit";
 
         private readonly HostSetup _host;
@@ -65,6 +66,7 @@ namespace RENSARIX.Host
             {
                 return !Quit;
             }
+            _host.FireDueReminders();
             var words = text.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
             var command = words[0].ToLowerInvariant();
             try
@@ -156,6 +158,12 @@ namespace RENSARIX.Host
         {
             var viewModel = RequireActive();
             var item = Item(viewModel, words, 1);
+            var row = item as ITableRow;
+            if (row != null && !row.Selectable)
+            {
+                // A list raises no selection for a row that opts out.
+                throw new CommandException("row " + words[1] + " " + words[2] + " is not selectable");
+            }
             var property = viewModel.GetType().GetProperty("ItemSelectedCommand");
             var selected = property == null ? null : property.GetValue(viewModel) as ICommand;
             if (selected == null)
@@ -283,7 +291,15 @@ namespace RENSARIX.Host
         {
             if (string.IsNullOrEmpty(text))
             {
-                throw new CommandException("usage: push TITLE | BODY");
+                throw new CommandException("usage: push TITLE | BODY, or push KEY=VALUE ...");
+            }
+            if (text.Contains("="))
+            {
+                // KEY=VALUE pairs; a value runs up to the next KEY=.
+                var data = System.Text.RegularExpressions.Regex.Matches(text, @"(\w+)=(.*?)(?=\s+\w+=|$)")
+                    .ToDictionary(m => m.Groups[1].Value, m => m.Groups[2].Value.Trim());
+                Act(() => _host.ReceiveDataPush(data));
+                return;
             }
             var bar = text.IndexOf('|');
             var title = (bar < 0 ? text : text.Substring(0, bar)).Trim();

@@ -1,6 +1,7 @@
 // Stands in for 004/src/Setup.cs (MvxAndroidSetup), its plugin bootstraps (Bootstrap/*.cs,
 // RepositoryBootstrap.cs), SplashScreen's start-up and what BaseView, DashboardView, the dashboard's
-// fragments and MainApplication do for the portable code while screens are shown.
+// fragments and MainApplication do for the portable code while screens are shown, and what its
+// receivers do with a data push (GCMReceiverIntentService) and a due reminder (AlarmReceiver).
 
 using System;
 using System.Collections.Generic;
@@ -8,6 +9,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using Eltalia.MvvmCross.Plugins.Alerts;
+using Eltalia.MvvmCross.Plugins.Localization;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Core.Views;
 using MvvmCross.Platform;
@@ -22,6 +24,7 @@ using RENSARIX.Core.RestService;
 using RENSARIX.Core.ViewModels;
 using RENSARIX.Host.Platform;
 using RENSARIX.Repository;
+using RENSARIX.Repository.Notifications;
 
 namespace RENSARIX.Host
 {
@@ -110,7 +113,9 @@ namespace RENSARIX.Host
         /// </summary>
         public bool Start()
         {
-            return Run(Initialize);
+            var idle = Run(Initialize);
+            FireDueReminders();
+            return idle;
         }
 
         /// <summary>Runs an action on the UI context, then pumps until idle (false if still busy after the bounded wait).</summary>
@@ -125,6 +130,16 @@ namespace RENSARIX.Host
             return idle;
         }
 
+        /// <summary>Fires the quiz reminders that are due (as AlarmManager does); called between commands.</summary>
+        public void FireDueReminders()
+        {
+            var due = LocalNotification.TakeDue();
+            if (due.Count > 0)
+            {
+                Run(() => due.ForEach(reminder => FireReminder(reminder.QuizId)));
+            }
+        }
+
         /// <summary>What AndroidFirebaseMessagingService and MainApplication.OnPush do with a received push.</summary>
         public void ReceivePush(string title, string body)
         {
@@ -132,6 +147,95 @@ namespace RENSARIX.Host
             var dialog = new AlertMessage(this) { Title = title, Body = body };
             dialog.AddButton(new AlertButton("OK"));
             Alerts.Show(dialog);
+        }
+
+        /// <summary>GCMReceiverIntentService.ProcessNotification: a data message, worked on off the UI thread.</summary>
+        public void ReceiveDataPush(IDictionary<string, string> data)
+        {
+            Func<string, string> get = key => data.ContainsKey(key) ? data[key] : null;
+            Ui.RunInBackground(async () =>
+            {
+                if (get("quizId") != null)
+                {
+                    var quiz = new Quiz
+                    {
+                        QuizzId = get("quizId"),
+                        Description = get("quizDescription"),
+                        CreatedDate = Convert.ToDouble(get("createdDate"))
+                    };
+                    if (Presenter.Top == null)
+                    {
+                        PostLocalNotification("quizId", quiz.QuizzId, "New quiz available!", "Tap here to take it now.");
+                    }
+                    try
+                    {
+                        await Mvx.Resolve<IQuizzesRepository>().StoreQuiz(quiz);
+                        var messenger = Mvx.Resolve<IMvxMessenger>();
+                        messenger.Publish(new QuizzesUpdateMessage(new Quiz()));
+                        messenger.Publish(new NewQuizzesAvailableMessage(new List<Quiz> { quiz }));
+                    }
+                    catch (Exception)
+                    {
+                    }
+                    return;
+                }
+                var id = get("id");
+                if (string.IsNullOrEmpty(id))
+                {
+                    return;
+                }
+                PostLocalNotification("id", id, get("message_title"), get("message_content"));
+                try
+                {
+                    var notification = new Notification
+                    {
+                        Id = id,
+                        MessageTitle = get("message_title"),
+                        MessageContent = get("message_content"),
+                        Location = get("location"),
+                        Date = DateTime.Now,
+                        Viewed = false
+                    };
+                    var existingNotification = await Mvx.Resolve<INotificationService>().GetNotification(notification.Id);
+                    if (existingNotification != null)
+                    {
+                        existingNotification.Date = DateTime.Now;
+                        await Mvx.Resolve<INotificationsRepository>().SaveNotification(existingNotification);
+                    }
+                    Mvx.Resolve<IMvxMessenger>().Publish(new NotificationRefreshMessage(notification));
+                }
+                catch
+                {
+                }
+            });
+        }
+
+        /// <summary>AlarmReceiver.OnReceive for a due reminder (already dropped from the stored set).</summary>
+        private async void FireReminder(string quizId)
+        {
+            Output.WriteLine("[reminder] quiz " + quizId + " is due");
+            IMvxMessenger messenger;
+            if (Mvx.TryResolve(out messenger) && messenger.HasSubscriptionsFor<NewQuizzesAvailableMessage>())
+            {
+                var dbQuiz = await Mvx.Resolve<IQuizzesRepository>().GetQuizById(quizId);
+                if (dbQuiz != null)
+                {
+                    Mvx.Resolve<IMvxMessenger>().Publish(new QuizzesUpdateMessage(new Quiz()));
+                    Mvx.Resolve<IMvxMessenger>().Publish(new NewQuizzesAvailableMessage(new List<Quiz> { dbQuiz }));
+                }
+            }
+            else
+            {
+                PostLocalNotification("quizId", quizId,
+                    Eltalia.MvvmCross.Plugins.Localization.Localization.GetString(StringKey.NotificationsTitle),
+                    Eltalia.MvvmCross.Plugins.Localization.Localization.GetString(StringKey.NotificationsMessage));
+            }
+        }
+
+        /// <summary>A system notification whose tap opens the app with the extra key=value (printed).</summary>
+        private void PostLocalNotification(string key, string value, string title, string content)
+        {
+            Output.WriteLine("[notification] " + title + ": " + content + " (tap opens the app with " + key + " " + value + ")");
         }
 
         /// <summary>The push id this installation registers (the phone's GCM token); kept in the data folder.</summary>
@@ -235,6 +339,8 @@ namespace RENSARIX.Host
                 m => Ui.RunOnUiThread(() => OnShowQuizzesList(m)), MvxReference.Strong));
             _tokens.Add(messenger.SubscribeOnMainThread<NotificationRefreshMessage>(
                 m => Ui.RunOnUiThread(OnNotificationsRefreshed), MvxReference.Strong));
+            _tokens.Add(messenger.SubscribeOnMainThread<NotificationRefreshMessage>(
+                m => Ui.RunOnUiThread(UpdateBadgeCount), MvxReference.Strong));
             _tokens.Add(messenger.SubscribeOnMainThread<QuizzesUpdateMessage>(
                 m => Ui.RunOnUiThread(() => OnQuizzesUpdated(m)), MvxReference.Strong));
         }
@@ -349,6 +455,12 @@ namespace RENSARIX.Host
             {
                 top.ShowAvailableQuizzesCommand.Execute(null);
             }
+        }
+
+        /// <summary>DashboardView.UpdateBadgeCount.</summary>
+        private async void UpdateBadgeCount()
+        {
+            Printer.NotificationsBadge = await Mvx.Resolve<INotificationsRepository>().GetNewNotificationsCount();
         }
 
         /// <summary>NotificationsFragment: a NotificationRefreshMessage refreshes the notifications tab.</summary>

@@ -39,7 +39,13 @@ namespace RENSARIX.Host
             {
                 output.Write("> ");
                 output.Flush();
-                var line = Console.In.ReadLine();
+                // Reminders fall due while the app waits for a tap.
+                var reading = System.Threading.Tasks.Task.Run(() => Console.In.ReadLine());
+                while (!reading.Wait(1000))
+                {
+                    host.FireDueReminders();
+                }
+                var line = reading.Result;
                 if (line == null)
                 {
                     break;

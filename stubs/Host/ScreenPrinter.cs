@@ -22,6 +22,9 @@ namespace RENSARIX.Host
             _presenter = presenter;
         }
 
+        /// <summary>DashboardView's badge on the Notifications tab: the unread count, shown when above 0.</summary>
+        public int NotificationsBadge { get; set; }
+
         /// <summary>Prints the top screen (and the stack under it); "(no screen)" when the stack is empty.</summary>
         public void PrintCurrent(TextWriter output)
         {
@@ -49,6 +52,10 @@ namespace RENSARIX.Host
             var parts = tabs.Select((request, index) =>
             {
                 var name = TabName(request.ViewModelType);
+                if (request.ViewModelType == typeof(NotificationsViewModel) && NotificationsBadge > 0)
+                {
+                    name += " (" + NotificationsBadge + ")";
+                }
                 return index == dashboard.SelectedTab ? "[" + index + " " + name + "]" : index + " " + name;
             });
             output.WriteLine("  tabs: " + string.Join("  ", parts));

@@ -176,6 +176,21 @@ namespace RENSARIX.Tests
         }
 
         [Fact]
+        public void DataPushFetchesTheServersNotificationAndRaisesTheUnreadCount_AnUnknownIdChangesNothing()
+        {
+            using (var app = new AppSession(tutorialDone: true))
+            {
+                var before = NewCount(app);
+                app.Do("push id=n-2026-11-10 message_title=Delivery texts");
+                Assert.Contains("3 Notifications (" + (before + 1) + ")", app.Output);
+                Assert.Contains("Fake delivery texts on the rise", Inbox(app)[0]);
+
+                app.Do("push id=unknown message_title=Unknown");
+                Assert.Equal(before + 1, NewCount(app));
+            }
+        }
+
+        [Fact]
         public void SettingsSwitchAndStatePickerStoreTheChoiceAndSubscribeTheRegion()
         {
             using (var app = new AppSession(tutorialDone: true))

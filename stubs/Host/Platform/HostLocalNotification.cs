@@ -1,6 +1,8 @@
 // Stands in for 004/src/MvxLocalNotification.cs (quiz reminders as AlarmManager alarms recorded in
 // shared preferences): the reminders are kept in a list, printed, and saved in the data folder
-// (local-notifications.json) so they survive a restart as the shared preferences do.
+// (local-notifications.json) so they survive a restart as the shared preferences do. The host takes
+// the due ones (AlarmManager firing them, AlarmBootReceiver re-arming the stored ones at start), each
+// dropped from the list as AlarmReceiver drops it.
 
 using System;
 using System.Collections.Generic;
@@ -79,6 +81,21 @@ namespace RENSARIX.Host.Platform
         public DateTime FirstNotificationDate()
         {
             lock (_reminders) { return _reminders.Count > 0 ? _reminders[0].Date : DateTime.Now; }
+        }
+
+        /// <summary>Removes and returns the reminders due now (one in the past is due at once).</summary>
+        public List<Reminder> TakeDue()
+        {
+            lock (_reminders)
+            {
+                var due = _reminders.Where(r => r.Date <= DateTime.Now).ToList();
+                if (due.Count > 0)
+                {
+                    _reminders.RemoveAll(due.Contains);
+                    Save();
+                }
+                return due;
+            }
         }
 
         private void Save()

@@ -47,7 +47,7 @@ namespace RENSARIX.Host.Platform
 
         public bool IsAndroid()
         {
-            return false;
+            return true;
         }
 
         void IPushNotificationService.SaveNotification(string title, string body, string location)

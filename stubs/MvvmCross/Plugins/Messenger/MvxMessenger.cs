@@ -70,6 +70,9 @@ namespace MvvmCross.Plugins.Messenger
 
         void Publish<TMessage>(TMessage message)
             where TMessage : MvxMessage;
+
+        bool HasSubscriptionsFor<TMessage>()
+            where TMessage : MvxMessage;
     }
 
     /// <summary>
@@ -169,6 +172,16 @@ namespace MvvmCross.Plugins.Messenger
             foreach (var deliver in deliveries)
             {
                 deliver(message);
+            }
+        }
+
+        public bool HasSubscriptionsFor<TMessage>()
+            where TMessage : MvxMessage
+        {
+            lock (_gate)
+            {
+                Dictionary<Guid, Action<object>> subscribers;
+                return _subscriptions.TryGetValue(typeof(TMessage), out subscribers) && subscribers.Count > 0;
             }
         }
 
