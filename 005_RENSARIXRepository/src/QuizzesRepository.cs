@@ -26,6 +26,7 @@ namespace RENSARIX.Repository
             foreach (var quiz in allQuizIds)
             {
                 var quizId = quiz.QuizzId;
+                if (!await IsAvailableQuestions(quizId)) continue;
                 var questionSet = await GetQuestions(quizId);
                 questionCount = questionCount + questionSet.Questions.Count;
                 scoreCount = scoreCount + quiz.GoodAnswersCount;

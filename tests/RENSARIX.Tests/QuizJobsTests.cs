@@ -261,6 +261,17 @@ namespace RENSARIX.Tests
         }
 
         [Fact]
+        public void DataPushOfANewQuiz_ShowsTheBanner_ListsIt_HomeStillShows()
+        {
+            using (var s = new AppSession(tutorialDone: true))
+            {
+                Assert.Contains("[banner]", s.Do("push quizId=quiz-new quizDescription=New scams createdDate=1795858200000"));
+                s.Do("tap 1 1");                 // Home: Quizzes
+                Assert.Contains(Rows(s.ScreenAs<QuizzesViewModel>())[1], r => ((ITableModelRow<Quiz>)r).Model.QuizzId == "quiz-new");
+            }
+        }
+
+        [Fact]
         public void QuizQueue_QuizAnnouncedDuringOnboardingIsAnnouncedOnceAfterIt()
         {
             using (var s = new AppSession())
