@@ -232,7 +232,7 @@ namespace RENSARIX.Tests
                 OpenIntroQuiz(app);
                 app.Do("tap 1 0");                 // a state, so the quiz shows
                 app.Do("run QuitCommand");
-                Assert.Equal(new[] { Localization.GetString(StringKey.Close), Localization.GetString(StringKey.QuizzQuitOnboardButton_Title) },
+                Assert.Equal(new[] { Localization.GetString(StringKey.Close), Localization.GetString(StringKey.QuizzQuitButton_Title) },
                     app.Host.Alerts.Current.Buttons.Select(b => b.Title));
                 app.Do("answer 1");                // Close: the quiz stays
                 Assert.IsType<QuizViewModel>(app.Host.Presenter.Top);

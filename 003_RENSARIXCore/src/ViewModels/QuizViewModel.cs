@@ -168,7 +168,7 @@ namespace RENSARIX.Core.ViewModels
             string body = "";
             string actionText = "";
 
-            if (Profile.IsTutorialCompleted)
+            if (!Profile.IsTutorialCompleted)
             {
                 title = Localization.GetString(StringKey.QuizzQuitOnboard_Title);
                 body = Localization.GetString(StringKey.QuizzQuitOnboard_Text);
