@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
+using System.Text;
 using System.Text.Json;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
@@ -50,21 +51,30 @@ namespace RENSARIX.Server
     public record Answer(string Title, string AnswerType, string Explanation);
     public record Question(string Id, string Title, string Description, List<Answer> Answers);
     public record Quiz(string Id, string Title, string Description, long CreatedDate, long UpdatedDate, List<Question> Questions);
-    public record Notification(string Id, string MessageTitle, string MessageContent, string Location, long DateSent);
+    public record Notification(string Id, string MessageTitle, string MessageContent, string Location, long? DateSent);
     public record ServerData(List<Quiz> Quizzes, List<Notification> Notifications);
 
     public record LoginRequest(string UserName, string Password);
     /// <summary>A push registration as the app posts it; Active is false once unregistered with RegisterStatus true (kept, paused).</summary>
     public record PushRegistration(string PushId, bool RegisterStatus, string OsName, bool Active = true);
 
-    /// <summary>The server's live state: issued tokens and push registrations, in memory.</summary>
+    /// <summary>
+    /// The server's live state: push registrations and when each undated notification was first served,
+    /// in memory. Tokens are "expiry.nonce.signature", signed with a key from the account, so they stay
+    /// good across restarts until they expire.
+    /// </summary>
     public class ServerState
     {
-        public ConcurrentDictionary<string, DateTime> Tokens { get; } = new();
+        public byte[] Key { get; set; }
         public ConcurrentDictionary<string, PushRegistration> Registrations { get; } = new();
+        public ConcurrentDictionary<string, long> FirstServed { get; } = new();
+
+        public string Sign(string payload) => Convert.ToHexString(HMACSHA256.HashData(Key, Encoding.UTF8.GetBytes(payload))).ToLowerInvariant();
 
         public bool IsValidToken(string token) =>
-            token != null && Tokens.TryGetValue(token, out var expiresAt) && expiresAt > DateTime.UtcNow;
+            token?.Split('.') is { Length: 3 } parts && long.TryParse(parts[0], out var expiresAt)
+            && CryptographicOperations.FixedTimeEquals(Encoding.UTF8.GetBytes(Sign(parts[0] + "." + parts[1])), Encoding.UTF8.GetBytes(parts[2]))
+            && expiresAt > DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
     }
 
     public static class ServerApp
@@ -72,6 +82,7 @@ namespace RENSARIX.Server
         public static WebApplication Create(ServerOptions options, TextWriter log, ServerState state = null)
         {
             state ??= new ServerState();
+            state.Key = SHA256.HashData(Encoding.UTF8.GetBytes(options.User + "\n" + options.Password));
             var read = new JsonSerializerOptions { PropertyNameCaseInsensitive = true };
             var data = JsonSerializer.Deserialize<ServerData>(File.ReadAllText(options.DataPath), read);
             var quizzes = data.Quizzes ?? new List<Quiz>();
@@ -98,10 +109,9 @@ namespace RENSARIX.Server
             {
                 if (body == null || body.UserName != options.User || body.Password != options.Password)
                     return Results.Unauthorized();
-                var token = Convert.ToHexString(RandomNumberGenerator.GetBytes(24)).ToLowerInvariant();
-                var expiresAt = DateTime.UtcNow.Add(options.TokenLifetime);
-                state.Tokens[token] = expiresAt;
-                return Results.Ok(new { Token = token, ExpiresAt = expiresAt });
+                var expiresAt = DateTimeOffset.UtcNow.Add(options.TokenLifetime).ToUnixTimeMilliseconds();
+                var payload = expiresAt + "." + Convert.ToHexString(RandomNumberGenerator.GetBytes(16)).ToLowerInvariant();
+                return Results.Ok(new { Token = payload + "." + state.Sign(payload), ExpiresAt = DateTimeOffset.FromUnixTimeMilliseconds(expiresAt).UtcDateTime });
             });
 
             var api = v1.MapGroup("").AddEndpointFilter(async (ctx, next) =>
@@ -132,15 +142,18 @@ namespace RENSARIX.Server
             api.MapGet("/getquizzes", (string quizId) =>
                 quizzes.FirstOrDefault(q => q.Id == quizId) is { } quiz ? Results.Ok(quiz.Questions) : Results.NotFound());
 
+            // A notification without DateSent is served as sent when it is first asked for (a list at one time).
+            Notification Served(Notification n, long now) => n with { DateSent = n.DateSent ?? state.FirstServed.GetOrAdd(n.Id, now) };
             api.MapGet("/notifications", (HttpRequest request) =>
             {
                 var ids = request.Query["notificationIds"];
-                return Results.Ok(ids.Count == 0
+                var now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+                return Results.Ok((ids.Count == 0
                     ? notifications
-                    : ids.Select(id => notifications.FirstOrDefault(n => n.Id == id)).Where(n => n != null).ToList());
+                    : ids.Select(id => notifications.FirstOrDefault(n => n.Id == id)).Where(n => n != null)).Select(n => Served(n, now)).ToList());
             });
             api.MapGet("/notifications/{id}", (string id) =>
-                notifications.FirstOrDefault(n => n.Id == id) is { } n ? Results.Ok(n) : Results.NotFound());
+                notifications.FirstOrDefault(n => n.Id == id) is { } n ? Results.Ok(Served(n, DateTimeOffset.UtcNow.ToUnixTimeMilliseconds())) : Results.NotFound());
 
             return app;
         }

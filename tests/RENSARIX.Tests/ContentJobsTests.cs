@@ -98,29 +98,20 @@ namespace RENSARIX.Tests
             return Mvx.Resolve<INotificationsRepository>().GetNewNotificationsCount().GetAwaiter().GetResult();
         }
 
-        /// <summary>A session whose first launch was on 20 Nov 2026, after one server notification and before another.</summary>
-        private static AppSession LaunchedOn20November()
-        {
-            var app = new AppSession(tutorialDone: true);
-            app.Host.Run(() => Mvx.Resolve<IProfile>().FirstLaunchDate = new DateTime(2026, 11, 20));
-            app.Restart();
-            return app;
-        }
-
         [Fact]
         public void HomeSyncStoresServerNotificationsFromTheFirstLaunchOn()
         {
-            using (var app = LaunchedOn20November())
+            using (var app = new AppSession(tutorialDone: true))
             {
-                Assert.Equal(new[] { "New: Holiday shopping card skimmers" }, Inbox(app));
-                Assert.Equal(1, NewCount(app));
+                Assert.Equal(new[] { "New: Holiday shopping card skimmers, Tax season scam calls" }, Inbox(app));
+                Assert.Equal(2, NewCount(app));
             }
         }
 
         [Fact]
         public void OpeningANotificationShowsItMarksItViewedAndMovesItToPrevious()
         {
-            using (var app = LaunchedOn20November())
+            using (var app = new AppSession(tutorialDone: true))
             {
                 app.Host.Run(() => Mvx.Resolve<IPushNotificationService>().SaveNotification("Fraud alert", "Fake calls", ""));
                 app.Do("tab 3");
@@ -130,31 +121,34 @@ namespace RENSARIX.Tests
                 app.Do("tap 0 0");                 // the detail row does nothing
                 app.Do("back");
 
-                Assert.Equal(new[] { "New: Fraud alert", "Previous: Holiday shopping card skimmers" }, Inbox(app));
-                Assert.Equal(1, NewCount(app));
+                Assert.Equal(new[] { "New: Fraud alert, Tax season scam calls", "Previous: Holiday shopping card skimmers" }, Inbox(app));
+                Assert.Equal(2, NewCount(app));
             }
         }
 
         [Fact]
         public void LaterSyncsKeepAStoredNotificationsViewedState()
         {
-            using (var app = LaunchedOn20November())
+            using (var app = new AppSession(tutorialDone: true))
             {
                 app.Do("tab 3");
                 app.Do("tap 0 0");
                 app.Do("back");
 
                 app.Restart();
-                Assert.Equal(new[] { "Previous: Holiday shopping card skimmers" }, Inbox(app));
-                Assert.Equal(0, NewCount(app));
+                Assert.Equal(new[] { "New: Tax season scam calls", "Previous: Holiday shopping card skimmers" }, Inbox(app));
+                Assert.Equal(1, NewCount(app));
             }
         }
 
         [Fact]
         public void InboxShowsTheEmptyStateWithoutNotifications()
         {
-            using (var app = new AppSession(tutorialDone: true))
+            using (var app = new AppSession())
             {
+                // Before the first sync, a first launch after every served notification: none is stored.
+                app.Host.Run(() => { Mvx.Resolve<IProfile>().FirstLaunchDate = DateTime.Now.AddDays(1); Mvx.Resolve<IProfile>().IsTutorialCompleted = true; });
+                app.Restart();
                 Assert.Empty(Inbox(app));
                 Assert.False(app.ScreenAs<NotificationsViewModel>().HasContent);
             }
@@ -170,8 +164,8 @@ namespace RENSARIX.Tests
                 app.Do("answer 1");
 
                 app.Restart();
-                Assert.Equal(new[] { "New: Fraud alert" }, Inbox(app));
-                Assert.Equal(1, NewCount(app));
+                Assert.Equal(new[] { "New: Fraud alert, Holiday shopping card skimmers, Tax season scam calls" }, Inbox(app));
+                Assert.Equal(3, NewCount(app));
             }
         }
 

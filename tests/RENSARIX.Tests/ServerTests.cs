@@ -144,14 +144,14 @@ namespace RENSARIX.Tests
             var service = new NotificationService(Mvx.Resolve<INotificationsRepository>());
 
             var all = await service.GetAllNotifications();
-            var one = await service.GetNotification("n-2026-11-28");
-            var some = await service.GetNotifications(new List<string> { "n-2020-02-14", "unknown" });
+            var one = await service.GetNotification("n-card-skimmers");
+            var some = await service.GetNotifications(new List<string> { "n-tax-calls", "unknown" });
 
-            Assert.Equal(new[] { "n-2026-11-10", "n-2026-11-28", "n-2020-02-14" }, all.Select(n => n.Id));
-            Assert.Equal(1581681600000L, all[2].DateSent);
+            Assert.Equal(new[] { "n-2026-11-10", "n-card-skimmers", "n-tax-calls" }, all.Select(n => n.Id));
+            Assert.Equal(1794322800000L, all[0].DateSent);
             Assert.Equal("Holiday shopping card skimmers", one.MessageTitle);
             Assert.Equal("San Diego, CA", one.Location);
-            Assert.Equal(new[] { "n-2020-02-14" }, some.Select(n => n.Id));
+            Assert.Equal(new[] { "n-tax-calls" }, some.Select(n => n.Id));
             Assert.Null(await service.GetNotification("unknown"));
         }
 
@@ -176,7 +176,6 @@ namespace RENSARIX.Tests
             Assert.Equal(3, (await service.GetAllNotifications()).Count);
             var second = (await tokens.GetAuthToken()).Token;
             Assert.NotEqual(first, second);
-            Assert.Equal(2, _state.Tokens.Count);
         }
     }
 }
