@@ -220,8 +220,8 @@ namespace RENSARIX.Host
                 var dbQuiz = await Mvx.Resolve<IQuizzesRepository>().GetQuizById(quizId);
                 if (dbQuiz != null)
                 {
-                    Mvx.Resolve<IMvxMessenger>().Publish(new QuizzesUpdateMessage(new Quiz()));
-                    Mvx.Resolve<IMvxMessenger>().Publish(new NewQuizzesAvailableMessage(new List<Quiz> { dbQuiz }));
+                    messenger.Publish(new QuizzesUpdateMessage(new Quiz()));
+                    messenger.Publish(new NewQuizzesAvailableMessage(new List<Quiz> { dbQuiz }));
                 }
             }
             else
@@ -339,8 +339,6 @@ namespace RENSARIX.Host
                 m => Ui.RunOnUiThread(() => OnShowQuizzesList(m)), MvxReference.Strong));
             _tokens.Add(messenger.SubscribeOnMainThread<NotificationRefreshMessage>(
                 m => Ui.RunOnUiThread(OnNotificationsRefreshed), MvxReference.Strong));
-            _tokens.Add(messenger.SubscribeOnMainThread<NotificationRefreshMessage>(
-                m => Ui.RunOnUiThread(UpdateBadgeCount), MvxReference.Strong));
             _tokens.Add(messenger.SubscribeOnMainThread<QuizzesUpdateMessage>(
                 m => Ui.RunOnUiThread(() => OnQuizzesUpdated(m)), MvxReference.Strong));
         }
@@ -457,14 +455,8 @@ namespace RENSARIX.Host
             }
         }
 
-        /// <summary>DashboardView.UpdateBadgeCount.</summary>
-        private async void UpdateBadgeCount()
-        {
-            Printer.NotificationsBadge = await Mvx.Resolve<INotificationsRepository>().GetNewNotificationsCount();
-        }
-
-        /// <summary>NotificationsFragment: a NotificationRefreshMessage refreshes the notifications tab.</summary>
-        private void OnNotificationsRefreshed()
+        /// <summary>NotificationsFragment and DashboardView: a NotificationRefreshMessage refreshes the notifications tab and the unread badge.</summary>
+        private async void OnNotificationsRefreshed()
         {
             foreach (var dashboard in Presenter.Stack.OfType<DashboardViewModel>())
             {
@@ -473,6 +465,7 @@ namespace RENSARIX.Host
                     notifications.RefreshData();
                 }
             }
+            Printer.NotificationsBadge = await Mvx.Resolve<INotificationsRepository>().GetNewNotificationsCount();
         }
     }
 }
