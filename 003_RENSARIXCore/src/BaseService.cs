@@ -12,14 +12,16 @@ namespace RENSARIX.Core
 {
 	public class BaseService
 	{
-		public static string ServerAddress { get; set; } = "http://203.0.113.10:3000"; // Should be the only thing that need to be changed between environments
+		public static string ServerAddress { get; set; } = "https://203.0.113.10:3000"; // Should be the only thing that need to be changed between environments
+		public static string ApiUserName { get; set; } = "mobileApp";
+		public static string ApiPassword { get; set; } = "<API_PASSWORD>";
 		private string ServerURL => ServerAddress + ApiVersion;
 		private string ApiVersion = "/v1";
 		private string ServerUrlWithoutApiV => ServerAddress;
 		protected async Task<T> AuthenticatedPost<T>(string path, object postData, int timeoutSeconds = 70) where T : new()
 		{
 			try {
-				var client = CreateClient(timeoutSeconds);
+				using var client = CreateClient(timeoutSeconds);
 
 				var request = new HttpRequestMessage(HttpMethod.Post, string.Join("", ServerURL, path));
 				SetRequestContent(request, postData);
@@ -57,7 +59,7 @@ namespace RENSARIX.Core
 		{
 			try
 			{
-				var client = CreateClient(timeoutSeconds);
+				using var client = CreateClient(timeoutSeconds);
 
 				var request = new HttpRequestMessage(HttpMethod.Post, string.Join("", baseUrl, apiVersion, path));
 				SetRequestContent(request, postData);
@@ -83,7 +85,7 @@ namespace RENSARIX.Core
 		{
 			try
 			{
-				var client = CreateClient(timeoutSeconds);
+				using var client = CreateClient(timeoutSeconds);
 				var requestUri = new Flurl.Url(ServerURL);
 				requestUri.AppendPathSegment(path);
 				if (parameters != null)
@@ -148,7 +150,7 @@ namespace RENSARIX.Core
 
 			if (token == null)
 			{
-				token = await authTokenService.FetchAuthToken("mobileApp", "<API_PASSWORD>");
+				token = await authTokenService.FetchAuthToken(ApiUserName, ApiPassword);
 				await authTokenRepository.StoreAuthToken(token);
 			}
 

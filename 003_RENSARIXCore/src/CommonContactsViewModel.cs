@@ -43,7 +43,16 @@ namespace RENSARIX.Core
 		{
 			for (var i = 0; i < _contactRepositoryIdentifiers.Count; i++)
 			{
-				var contactsList = await CaseLogRepository.GetCommonContacts(_contactRepositoryIdentifiers[i]);
+				ContactLinks contactsList;
+				try
+				{
+					contactsList = await CaseLogRepository.GetCommonContacts(_contactRepositoryIdentifiers[i]);
+				}
+				catch (Exception)
+				{
+					continue;
+				}
+				if (contactsList == null) continue;
 				TableHeaderFooterSection tableSection = new TableHeaderFooterSection() {Header = contactsList.Title};
 				foreach (var contactLinkRow in contactsList.Links.Select(
 				                                                         (link) => new TableModelRow<ContactLink>() {TypeIdentifier = TableRowType.ContactLinkRow, Model = link}))

@@ -171,8 +171,9 @@ namespace RENSARIX.Core.ViewModels
 		public DateTime GetNextAvailableDate(DateTime firstDate, DateTime nowDate)
 		{
 			var date = firstDate;
+			var months = 0;
 			while (date < nowDate) { 
-				date = date.AddMonths(1);
+				date = firstDate.AddMonths(++months);
 			} 
 			return date;
 		}

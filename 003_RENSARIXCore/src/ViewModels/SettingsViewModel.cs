@@ -30,6 +30,7 @@ namespace RENSARIX.Core.ViewModels
 		bool IsInEditStateMode;
 		NotificationGeoTopic[] GeoTopics;
 		SettingsInitModel InitModel;
+		Guid currentLoadingId;
 
 		#endregion
 
@@ -122,6 +123,7 @@ namespace RENSARIX.Core.ViewModels
 
 		private async void LoadProfileTable()
 		{
+			var loadingId = currentLoadingId = Guid.NewGuid();
 			// Avatar row
 			var avatarRow = new ActionSettingsRow<IProfile>(null, this.EditAvatarCommand) { TypeIdentifier = TableRowType.AvatarRow, Model = this.Profile };
 
@@ -130,6 +132,7 @@ namespace RENSARIX.Core.ViewModels
 
 			// Notification row
 			var notificationSettings = await this.SettingsRepository.GetNotificationSettings();
+			if (loadingId != currentLoadingId) return;
 			var notificationRow = new ActionSettingsRow<NotificationSettings>(this.RecieveNotificationChangedCommand, null) { TypeIdentifier = TableRowType.SwitchRow, Selectable = false, Receive = notificationSettings.Enabled, Model = notificationSettings };
 
 			var stateSubtitle = notificationSettings.GeoStateTitle ?? "None Selected";
