@@ -20,9 +20,9 @@ namespace Eltalia.MvvmCross.Plugins.ValueConverters.ValueConverters
         {
             var padString = string.Empty;
 
-            if (parameter != null && (int)parameter > 0) {
+            if (parameter != null && System.Convert.ToInt32(parameter, CultureInfo.InvariantCulture) > 0) {
 
-                for (int i = 0; i < (int)parameter; i++) {
+                for (int i = 0; i < System.Convert.ToInt32(parameter, CultureInfo.InvariantCulture); i++) {
                     padString += "\n";
                 }
             }
