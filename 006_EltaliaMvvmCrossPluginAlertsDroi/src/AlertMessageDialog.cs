@@ -17,10 +17,30 @@ namespace Eltalia.MvvmCross.Plugin.Alerts.Droid
     private EditText _input;
     private AlertMessage _message;
 
+    // Android recreates a fragment through this constructor; the message (with its callbacks) can't be saved.
+    public AlertMessageDialog()
+      : base()
+    {
+    }
+
     public AlertMessageDialog(AlertMessage message)
       : base()
     {
       _message = message;
+      // Kept, with its message, across a configuration change such as a rotation.
+      RetainInstance = true;
+    }
+
+    public override void OnCreate(Bundle savedState)
+    {
+      base.OnCreate(savedState);
+
+      // Restored after the process was killed: there's no message to show, so drop the dialog.
+      if (_message == null)
+      {
+        ShowsDialog = false;
+        Dismiss();
+      }
     }
 
     public override Android.App.Dialog OnCreateDialog(Bundle savedState)
@@ -80,6 +100,16 @@ namespace Eltalia.MvvmCross.Plugin.Alerts.Droid
       alert.RequestWindowFeature(1);
 
       return alert;
+    }
+
+    public override void OnDestroyView()
+    {
+      // A retained dialog is dismissed with its old view unless its dismiss message is cleared.
+      if (Dialog != null && RetainInstance)
+      {
+        Dialog.SetDismissMessage(null);
+      }
+      base.OnDestroyView();
     }
 
     public override void OnDestroy()
