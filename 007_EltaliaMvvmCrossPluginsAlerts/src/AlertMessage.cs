@@ -41,6 +41,7 @@ namespace Eltalia.MvvmCross.Plugins.Alerts
 
             if (_buttons.Count(b => b.Style == AlertButtonStyle.Cancel) > 1)
             {
+                _buttons.RemoveAt(_buttons.Count - 1);
                 throw new NotSupportedException("An AlertMessage can only contain one button with AlertButtonStyle.Cancel");
             }
         }
