@@ -16,6 +16,7 @@ using MvvmCross.Platform;
 using MvvmCross.Plugins.Messenger;
 using Quiz = RENSARIX.Common.Models.Quiz;
 using System.Collections.Generic;
+using System.Linq;
 using RENSARIX.Repository;
 using RENSARIX.Common.Models;
 
@@ -38,7 +39,7 @@ namespace RENSARIX.Droid
             {
                 using (var sharedPreferencesEditor = sharedPreferences.Edit())
                 {
-                    var alarms = sharedPreferences.GetStringSet("RENSARIX_ALARMS", null);
+                    var alarms = sharedPreferences.GetStringSet("RENSARIX_ALARMS", null)?.ToList();
                     if (alarms != null && alarms.Count > 0)
                     {
                         // The key must be built exactly as it was stored: quiz id, underscore,

@@ -41,7 +41,7 @@ namespace RENSARIX.Droid
 					using (var prefsEditor = prefs.Edit())
 					{
 
-						var alarmIds = prefs.GetStringSet(AlarmsKey, null);
+						var alarmIds = prefs.GetStringSet(AlarmsKey, null)?.ToList();
 						if (alarmIds == null)
 							alarmIds = new List<string>();
 
