@@ -33,6 +33,8 @@ namespace RENSARIX.Droid
             // Title and body are taken from the notification payload of the message, not from its
             // data map.
             var notification = message.GetNotification();
+            if (notification == null)
+                return;
 
             var title = notification.Title;
             var body = notification.Body;

@@ -37,9 +37,9 @@ namespace RENSARIX.Droid
             }
         }
 
-        async void SendRegistrationToAppServer(string token)
+        void SendRegistrationToAppServer(string token)
         {
-            await Mvx.Resolve<IRegistrationService>().RegisterPushId(token);
+            Mvx.Resolve<IRegistrationService>().RegisterPushId(token).Wait();
         }
     }
 }
