@@ -26,7 +26,7 @@ namespace RENSARIX.Droid
 
         public override Type TargetType
         {
-            get { return typeof(Toolbar); }
+            get { return typeof(RecyclerView.Adapter); }
         }
 
         public override void SetValue(object value)

@@ -15,7 +15,19 @@ namespace RENSARIX.Droid
         public TabSelectedBinding(TabLayout target) : base(target)
         {
             _view = target;
-            _view.TabSelected += (sender, e) => FireValueChanged(e.Tab.Position);
+            _view.TabSelected += ViewOnTabSelected;
+        }
+
+        private void ViewOnTabSelected(object sender, TabLayout.TabSelectedEventArgs e)
+        {
+            FireValueChanged(e.Tab.Position);
+        }
+
+        protected override void Dispose(bool isDisposing)
+        {
+            if (isDisposing)
+                _view.TabSelected -= ViewOnTabSelected;
+            base.Dispose(isDisposing);
         }
 
         public TabLayout View
@@ -30,7 +42,7 @@ namespace RENSARIX.Droid
 
         public override Type TargetType
         {
-            get { return typeof(Toolbar); }
+            get { return typeof(int); }
         }
 
         public override void SetValue(object value)

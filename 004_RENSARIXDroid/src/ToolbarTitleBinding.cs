@@ -22,7 +22,7 @@ namespace RENSARIX.Droid
 
         public override MvxBindingMode DefaultMode { get { return MvxBindingMode.OneWay; } }
 
-        public override Type TargetType { get { return typeof(Toolbar); } }
+        public override Type TargetType { get { return typeof(String); } }
 
         public override void SetValue(object value)
         {

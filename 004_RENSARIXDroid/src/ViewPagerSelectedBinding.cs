@@ -14,7 +14,19 @@ namespace RENSARIX.Droid
         public ViewPagerSelectedBinding(ViewPager target) : base(target)
         {
             _view = target;
-            _view.PageSelected += (sender, e) => FireValueChanged(e.Position);
+            _view.PageSelected += ViewOnPageSelected;
+        }
+
+        private void ViewOnPageSelected(object sender, ViewPager.PageSelectedEventArgs e)
+        {
+            FireValueChanged(e.Position);
+        }
+
+        protected override void Dispose(bool isDisposing)
+        {
+            if (isDisposing)
+                _view.PageSelected -= ViewOnPageSelected;
+            base.Dispose(isDisposing);
         }
 
         public ViewPager View
@@ -29,7 +41,7 @@ namespace RENSARIX.Droid
 
         public override Type TargetType
         {
-            get { return typeof(Toolbar); }
+            get { return typeof(int); }
         }
 
         public override void SetValue(object value)
