@@ -29,7 +29,7 @@ namespace RENSARIX.Droid
             OverridePendingTransition(Resource.Animation.slide_in_right, Resource.Animation.slide_out_left);
 
             SetContentView(Resource.Layout.QuestionsView);
-            ((TextView)FindViewById(Resource.Id.helpbutton)).Text = StringKey.Help.ToString();
+            ((TextView)FindViewById(Resource.Id.helpbutton)).Text = Localization.GetString(StringKey.Help);
 
             FindViewById(Resource.Id.close_button).Click += (object sender, EventArgs e) =>
             {

@@ -65,7 +65,8 @@ namespace RENSARIX.Droid
         void Init()
         {
             var inflater = (Context as Android.App.Activity).LayoutInflater;
-            inflater.Inflate(Resource.Layout.QuizesScoreItem, this);
+            if (ChildCount == 0)
+                inflater.Inflate(Resource.Layout.QuizesScoreItem, this);
 
             tvCount = FindViewById<TextView>(Resource.Id.tv_count);
 

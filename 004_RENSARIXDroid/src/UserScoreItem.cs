@@ -75,7 +75,7 @@ namespace RENSARIX.Droid
 				// ticks give animationProgress up to 50, and OnDraw sweeps 50 × 300 × 0.01 = 150°.
 				quizzesProgress = value * 100f;
 
-				if (previuosValue != value || animator == null)
+				if (previuosValue != quizzesProgress || animator == null)
 				{
 					// need delay
 					StartAnimationDelayed();
@@ -128,7 +128,8 @@ namespace RENSARIX.Droid
 			startTimer.AutoReset = false;
 			startTimer.Elapsed += StartTimerElapsed;
 
-			(Context as Activity).LayoutInflater.Inflate(RENSARIX.Droid.Resource.Layout.UserScore, this);
+			if (ChildCount == 0)
+				(Context as Activity).LayoutInflater.Inflate(RENSARIX.Droid.Resource.Layout.UserScore, this);
 			tvCount = FindViewById<TextView>(RENSARIX.Droid.Resource.Id.tvProgressCount);
 
 			colorStatic = new Color(ContextCompat.GetColor(Context, RENSARIX.Droid.Resource.Color.text_hint));
