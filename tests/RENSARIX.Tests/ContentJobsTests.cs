@@ -175,7 +175,7 @@ namespace RENSARIX.Tests
             using (var app = new AppSession(tutorialDone: true))
             {
                 var before = NewCount(app);
-                app.Do("push id=n-2026-11-10 message_title=Delivery texts");
+                app.Do("push id=1001 message_title=Delivery texts");
                 Assert.Contains("3 Notifications (" + (before + 1) + ")", app.Output);
                 Assert.Contains("Fake delivery texts on the rise", Inbox(app)[0]);
 

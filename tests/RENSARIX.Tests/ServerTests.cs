@@ -144,14 +144,14 @@ namespace RENSARIX.Tests
             var service = new NotificationService(Mvx.Resolve<INotificationsRepository>());
 
             var all = await service.GetAllNotifications();
-            var one = await service.GetNotification("n-card-skimmers");
-            var some = await service.GetNotifications(new List<string> { "n-tax-calls", "unknown" });
+            var one = await service.GetNotification("1002");
+            var some = await service.GetNotifications(new List<string> { "1003", "unknown" });
 
-            Assert.Equal(new[] { "n-2026-11-10", "n-card-skimmers", "n-tax-calls" }, all.Select(n => n.Id));
+            Assert.Equal(new[] { "1001", "1002", "1003" }, all.Select(n => n.Id));
             Assert.Equal(1794322800000L, all[0].DateSent);
             Assert.Equal("Holiday shopping card skimmers", one.MessageTitle);
             Assert.Equal("San Diego, CA", one.Location);
-            Assert.Equal(new[] { "n-tax-calls" }, some.Select(n => n.Id));
+            Assert.Equal(new[] { "1003" }, some.Select(n => n.Id));
             Assert.Null(await service.GetNotification("unknown"));
         }
 
