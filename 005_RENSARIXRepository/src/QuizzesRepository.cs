@@ -153,6 +153,7 @@ namespace RENSARIX.Repository
         {
             var allItems = await GetCompleteQuizzes();
             var quizz = allItems.Where(i => i.QuizzId.Equals(quizId)).FirstOrDefault();
+            if (quizz == null) return;
             var items = allItems.ToList();
             items.Remove(quizz);
             quizz.BadAnswersCount = 0;

@@ -244,6 +244,25 @@ namespace RENSARIX.Tests
         }
 
         [Fact]
+        public async Task QuizResult_RetakeTappedTwice_ResetsTheQuizOnce_NoCrash()
+        {
+            using (var s = new AppSession(tutorialDone: true))
+            {
+                s.Do("tap 1 1");
+                s.Do("tap 1 0");                 // intro
+                ChooseRegion(s);
+                AnswerAll(s);
+
+                var row = (ActionHomeAvatarRow<Quiz>)Rows(s.ScreenAs<QuizResultViewModel>())[0][1];
+                s.Host.Run(() => { row.RetakeQuizCommand.Execute(); row.RetakeQuizCommand.Execute(); }); // a double tap
+
+                Assert.Empty(s.Host.Ui.UnhandledExceptions);
+                Assert.Empty(await Mvx.Resolve<IQuizzesRepository>().GetCompleteQuizzes());
+                Assert.Single(await Mvx.Resolve<IQuizzesRepository>().GetAvailableQuizzes(), q => q.QuizzId == QuizzesRepository.InitQuizKey);
+            }
+        }
+
+        [Fact]
         public async Task ScoreInfo_ListsTheGroupsWithTheUsersOwnTypeAsHeader_AndCloses()
         {
             using (var s = new AppSession(tutorialDone: true))
