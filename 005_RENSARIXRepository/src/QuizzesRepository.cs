@@ -37,7 +37,8 @@ namespace RENSARIX.Repository
 
         public async Task<float> GetScoreForQuiz(string quizId)
         {
-            var quiz = await GetQuizById(quizId);
+            var quiz = (await GetAllQuizData()).FirstOrDefault(q => q.QuizzId == quizId);
+            if (quiz == null || !await IsAvailableQuestions(quizId)) return 0f;
             var questionSet = await GetQuestions(quizId);
 
             return 1.0f * quiz.GoodAnswersCount / questionSet.Questions.Count;

@@ -402,6 +402,40 @@ namespace RENSARIX.Tests
         }
 
         [Fact]
+        public async Task GetScoreForQuiz_GoodAnswersOfTheStartedOrCompleteQuizOverItsQuestions_ZeroForAnUnknownId()
+        {
+            using (var s = new AppSession())
+            {
+                var repo = Mvx.Resolve<IQuizzesRepository>();
+                var past = DateTime.Now.AddDays(-1);
+                await repo.StoreQuizzes(new List<Quiz>
+                {
+                    new Quiz { QuizzId = "started", AvailableDate = past, Questions = Questions(4) },
+                    new Quiz { QuizzId = "complete", AvailableDate = past, Questions = Questions(2) },
+                });
+                repo.StartQuizz(new Quiz { QuizzId = "started", GoodAnswersCount = 1 });
+                repo.CompleteQuizz(new Quiz { QuizzId = "complete", GoodAnswersCount = 2 });
+
+                Assert.Equal(0.25f, await repo.GetScoreForQuiz("started"));
+                Assert.Equal(1f, await repo.GetScoreForQuiz("complete"));
+                Assert.Equal(0f, await repo.GetScoreForQuiz("no-such-quiz"));
+            }
+        }
+
+        [Fact]
+        public async Task GetScoreForQuiz_QuizStoredWithoutQuestions_ScoresZero()
+        {
+            using (var s = new AppSession())
+            {
+                var repo = Mvx.Resolve<IQuizzesRepository>();
+                // As a pushed quiz is stored: no questions until it is opened.
+                await repo.StoreQuiz(new Quiz { QuizzId = "pushed", AvailableDate = DateTime.Now.AddDays(-1) });
+
+                Assert.Equal(0f, await repo.GetScoreForQuiz("pushed"));
+            }
+        }
+
+        [Fact]
         public async Task CompleteAndRetake_MoveTheQuizBetweenListsAndResetItsProgress()
         {
             using (var s = new AppSession())
