@@ -14,7 +14,7 @@ namespace RENSARIX.Repository
 		void CompleteQuizz (Quiz quizz);
 		void StartQuizz (Quiz quizz);
 
-		void StoreQuestions (QuizQuestionsSet questions, string quizId);
+		Task StoreQuestions (QuizQuestionsSet questions, string quizId);
 
 		void ResetCompletedQuiz (string quizId);
 

@@ -64,7 +64,7 @@ namespace RENSARIX.Repository
             await CacheConfig.NormalCache.InsertObject(QuizzesRepository.QuizzesKey, quizzes);
             foreach (var quiz in quizzes)
             {
-                StoreQuestionsFromQuiz(quiz);
+                await StoreQuestionsFromQuiz(quiz);
             }
         }
 
@@ -101,15 +101,15 @@ namespace RENSARIX.Repository
                 await CacheConfig.NormalCache.InsertObject(QuizzesRepository.QuizzesKey, quizzes); 
             }
 
-            StoreQuestionsFromQuiz(quiz);
+            await StoreQuestionsFromQuiz(quiz);
         }
 
-        public void StoreQuestionsFromQuiz(Quiz quiz)
+        public async Task StoreQuestionsFromQuiz(Quiz quiz)
         {
             if (quiz.Questions == null || quiz.Questions.Count == 0)
                 return; 
             var questionSet = new QuizQuestionsSet { UpdatedDate = (long)quiz.UpdatedDate, Questions = quiz.Questions };
-            StoreQuestions(questionSet, quiz.QuizzId);
+            await StoreQuestions(questionSet, quiz.QuizzId);
         }
 
         public async void CompleteQuizz(Quiz quizz)
@@ -357,7 +357,7 @@ namespace RENSARIX.Repository
             return allKeys.Contains(quizId);
         }
 
-        public async void StoreQuestions(QuizQuestionsSet questions, string quizId)
+        public async Task StoreQuestions(QuizQuestionsSet questions, string quizId)
         {
             await CacheConfig.NormalCache.InsertObject(quizId, questions);
         }
