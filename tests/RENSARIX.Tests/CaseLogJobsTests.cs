@@ -122,6 +122,34 @@ namespace RENSARIX.Tests
         }
 
         [Fact]
+        public void AddCaseLog_SubcategoriesFileWithSeveralLists_EachContactGetsItsOwnList()
+        {
+            using (var s = new AppSession(tutorialDone: true))
+            {
+                // The bundled assets with a second list in front of the one the credit bureaus name.
+                var assets = Path.Combine(s.DataFolder, "assets");
+                Directory.CreateDirectory(assets);
+                foreach (var file in Directory.GetFiles(s.Host.AssetsFolder))
+                {
+                    File.Copy(file, Path.Combine(assets, Path.GetFileName(file)));
+                }
+                var lists = JsonConvert.DeserializeObject<List<CaseLogCategory>>(File.ReadAllText(Path.Combine(assets, "caseLogSubcategories.json")));
+                lists.Insert(0, new CaseLogCategory { Id = "letters", Categories = { new CaseLogCategory { Id = "letters.sent", Title = "Sent a letter" } } });
+                File.WriteAllText(Path.Combine(assets, "caseLogSubcategories.json"), JsonConvert.SerializeObject(lists));
+                var host = new HostSetup(new HostOptions { Server = s.ServerAddress, DataFolder = s.DataFolder, AssetsFolder = assets }, TextWriter.Null);
+                host.Start();
+                var commands = new CommandInterpreter(host, TextWriter.Null);
+
+                commands.Execute("tab 4");
+                commands.Execute("run AddCaseLogCommand");
+                commands.Execute("tap 1 0");
+                commands.Execute("tap 0 0");
+                Assert.Equal(new[] { "Phone call", "Online or by mail" }, Titles((CaseLogCategoryViewModel)host.Presenter.Active, 0));
+                Assert.Empty(host.Ui.UnhandledExceptions);
+            }
+        }
+
+        [Fact]
         public void CategoryDrillDown_PreconditionRevealsSubcategories_OtherCategoryTakesAName_CommonContactsAndPhones()
         {
             using (var s = new AppSession(tutorialDone: true))
