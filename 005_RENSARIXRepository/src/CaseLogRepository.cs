@@ -170,8 +170,8 @@ namespace RENSARIX.Repository
 
 			if (_flattenedCategories == null)
 			{
-                _flattenedCategories = new List<SearchResultCategory>();
                 var cats = (await GetNewCaseLog()).ToList();
+                _flattenedCategories = new List<SearchResultCategory>();
                 for (var i = 0; i < cats.Count; i++)
                 {
                     var category = cats[i];
