@@ -37,7 +37,8 @@ namespace RENSARIX.Repository
 
         public async Task<float> GetScoreForQuiz(string quizId)
         {
-            var quiz = await GetQuizById(quizId);
+            var quiz = (await GetAllQuizData()).FirstOrDefault(q => q.QuizzId == quizId);
+            if (quiz == null || !await IsAvailableQuestions(quizId)) return 0f;
             var questionSet = await GetQuestions(quizId);
 
             return 1.0f * quiz.GoodAnswersCount / questionSet.Questions.Count;
@@ -63,7 +64,7 @@ namespace RENSARIX.Repository
             await CacheConfig.NormalCache.InsertObject(QuizzesRepository.QuizzesKey, quizzes);
             foreach (var quiz in quizzes)
             {
-                StoreQuestionsFromQuiz(quiz);
+                await StoreQuestionsFromQuiz(quiz);
             }
         }
 
@@ -100,15 +101,15 @@ namespace RENSARIX.Repository
                 await CacheConfig.NormalCache.InsertObject(QuizzesRepository.QuizzesKey, quizzes); 
             }
 
-            StoreQuestionsFromQuiz(quiz);
+            await StoreQuestionsFromQuiz(quiz);
         }
 
-        public void StoreQuestionsFromQuiz(Quiz quiz)
+        public async Task StoreQuestionsFromQuiz(Quiz quiz)
         {
             if (quiz.Questions == null || quiz.Questions.Count == 0)
                 return; 
             var questionSet = new QuizQuestionsSet { UpdatedDate = (long)quiz.UpdatedDate, Questions = quiz.Questions };
-            StoreQuestions(questionSet, quiz.QuizzId);
+            await StoreQuestions(questionSet, quiz.QuizzId);
         }
 
         public async void CompleteQuizz(Quiz quizz)
@@ -153,6 +154,7 @@ namespace RENSARIX.Repository
         {
             var allItems = await GetCompleteQuizzes();
             var quizz = allItems.Where(i => i.QuizzId.Equals(quizId)).FirstOrDefault();
+            if (quizz == null) return;
             var items = allItems.ToList();
             items.Remove(quizz);
             quizz.BadAnswersCount = 0;
@@ -355,7 +357,7 @@ namespace RENSARIX.Repository
             return allKeys.Contains(quizId);
         }
 
-        public async void StoreQuestions(QuizQuestionsSet questions, string quizId)
+        public async Task StoreQuestions(QuizQuestionsSet questions, string quizId)
         {
             await CacheConfig.NormalCache.InsertObject(quizId, questions);
         }

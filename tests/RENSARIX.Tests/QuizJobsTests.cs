@@ -244,6 +244,25 @@ namespace RENSARIX.Tests
         }
 
         [Fact]
+        public async Task QuizResult_RetakeTappedTwice_ResetsTheQuizOnce_NoCrash()
+        {
+            using (var s = new AppSession(tutorialDone: true))
+            {
+                s.Do("tap 1 1");
+                s.Do("tap 1 0");                 // intro
+                ChooseRegion(s);
+                AnswerAll(s);
+
+                var row = (ActionHomeAvatarRow<Quiz>)Rows(s.ScreenAs<QuizResultViewModel>())[0][1];
+                s.Host.Run(() => { row.RetakeQuizCommand.Execute(); row.RetakeQuizCommand.Execute(); }); // a double tap
+
+                Assert.Empty(s.Host.Ui.UnhandledExceptions);
+                Assert.Empty(await Mvx.Resolve<IQuizzesRepository>().GetCompleteQuizzes());
+                Assert.Single(await Mvx.Resolve<IQuizzesRepository>().GetAvailableQuizzes(), q => q.QuizzId == QuizzesRepository.InitQuizKey);
+            }
+        }
+
+        [Fact]
         public async Task ScoreInfo_ListsTheGroupsWithTheUsersOwnTypeAsHeader_AndCloses()
         {
             using (var s = new AppSession(tutorialDone: true))
@@ -379,6 +398,40 @@ namespace RENSARIX.Tests
 
                 // The intro quiz (3 questions) is added as available; "future" is not counted yet.
                 Assert.Equal(3f / (4 + 2 + 5 + 3), await repo.GetTotalScore(), 5);
+            }
+        }
+
+        [Fact]
+        public async Task GetScoreForQuiz_GoodAnswersOfTheStartedOrCompleteQuizOverItsQuestions_ZeroForAnUnknownId()
+        {
+            using (var s = new AppSession())
+            {
+                var repo = Mvx.Resolve<IQuizzesRepository>();
+                var past = DateTime.Now.AddDays(-1);
+                await repo.StoreQuizzes(new List<Quiz>
+                {
+                    new Quiz { QuizzId = "started", AvailableDate = past, Questions = Questions(4) },
+                    new Quiz { QuizzId = "complete", AvailableDate = past, Questions = Questions(2) },
+                });
+                repo.StartQuizz(new Quiz { QuizzId = "started", GoodAnswersCount = 1 });
+                repo.CompleteQuizz(new Quiz { QuizzId = "complete", GoodAnswersCount = 2 });
+
+                Assert.Equal(0.25f, await repo.GetScoreForQuiz("started"));
+                Assert.Equal(1f, await repo.GetScoreForQuiz("complete"));
+                Assert.Equal(0f, await repo.GetScoreForQuiz("no-such-quiz"));
+            }
+        }
+
+        [Fact]
+        public async Task GetScoreForQuiz_QuizStoredWithoutQuestions_ScoresZero()
+        {
+            using (var s = new AppSession())
+            {
+                var repo = Mvx.Resolve<IQuizzesRepository>();
+                // As a pushed quiz is stored: no questions until it is opened.
+                await repo.StoreQuiz(new Quiz { QuizzId = "pushed", AvailableDate = DateTime.Now.AddDays(-1) });
+
+                Assert.Equal(0f, await repo.GetScoreForQuiz("pushed"));
             }
         }
 
