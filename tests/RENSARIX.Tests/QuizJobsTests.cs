@@ -395,6 +395,8 @@ namespace RENSARIX.Tests
                 });
                 repo.StartQuizz(new Quiz { QuizzId = "started", GoodAnswersCount = 1 });
                 repo.CompleteQuizz(new Quiz { QuizzId = "complete", GoodAnswersCount = 2 });
+                // As a pushed quiz is stored: no questions until it is opened.
+                await repo.StoreQuiz(new Quiz { QuizzId = "pushed", AvailableDate = past });
 
                 // The intro quiz (3 questions) is added as available; "future" is not counted yet.
                 Assert.Equal(3f / (4 + 2 + 5 + 3), await repo.GetTotalScore(), 5);
@@ -402,7 +404,7 @@ namespace RENSARIX.Tests
         }
 
         [Fact]
-        public async Task GetScoreForQuiz_GoodAnswersOfTheStartedOrCompleteQuizOverItsQuestions_ZeroForAnUnknownId()
+        public async Task GetScoreForQuiz_GoodAnswersOfTheStartedOrCompleteQuizOverItsQuestions_ZeroForAnUnknownIdOrNoStoredQuestions()
         {
             using (var s = new AppSession())
             {
@@ -415,22 +417,12 @@ namespace RENSARIX.Tests
                 });
                 repo.StartQuizz(new Quiz { QuizzId = "started", GoodAnswersCount = 1 });
                 repo.CompleteQuizz(new Quiz { QuizzId = "complete", GoodAnswersCount = 2 });
+                // As a pushed quiz is stored: no questions until it is opened.
+                await repo.StoreQuiz(new Quiz { QuizzId = "pushed", AvailableDate = past });
 
                 Assert.Equal(0.25f, await repo.GetScoreForQuiz("started"));
                 Assert.Equal(1f, await repo.GetScoreForQuiz("complete"));
                 Assert.Equal(0f, await repo.GetScoreForQuiz("no-such-quiz"));
-            }
-        }
-
-        [Fact]
-        public async Task GetScoreForQuiz_QuizStoredWithoutQuestions_ScoresZero()
-        {
-            using (var s = new AppSession())
-            {
-                var repo = Mvx.Resolve<IQuizzesRepository>();
-                // As a pushed quiz is stored: no questions until it is opened.
-                await repo.StoreQuiz(new Quiz { QuizzId = "pushed", AvailableDate = DateTime.Now.AddDays(-1) });
-
                 Assert.Equal(0f, await repo.GetScoreForQuiz("pushed"));
             }
         }

@@ -369,7 +369,7 @@ namespace RENSARIX.Core.ViewModels
                         UpdatedDate = updateDate
                     };
 
-                    QuizzesRepository.StoreQuestions(questions, Quiz.QuizzId);
+                    await QuizzesRepository.StoreQuestions(questions, Quiz.QuizzId);
                 }
             }
 
