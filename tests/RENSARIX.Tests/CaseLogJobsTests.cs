@@ -122,6 +122,20 @@ namespace RENSARIX.Tests
         }
 
         [Fact]
+        public async Task AddCaseLog_SearchResultTappedBeforeTheCategoriesLoad_IsIgnored()
+        {
+            using (var s = new AppSession(tutorialDone: true))
+            {
+                s.Do("tab 4");
+                var result = (await Mvx.Resolve<ICaseLogRepository>().Search("phone call", CancellationToken.None)).First();
+                var add = Mvx.IocConstruct<AddCaseLogViewModel>(); // not started: its top-level categories are not loaded yet
+                s.Host.Run(() => add.SearchItemSelectedCommand.Execute(new TableModelRow<SearchResultCategory> { Model = result }));
+                Assert.Empty(s.Host.Ui.UnhandledExceptions);
+                Assert.IsType<CaseLogViewModel>(s.Screen);
+            }
+        }
+
+        [Fact]
         public void CategoryDrillDown_PreconditionRevealsSubcategories_OtherCategoryTakesAName_CommonContactsAndPhones()
         {
             using (var s = new AppSession(tutorialDone: true))

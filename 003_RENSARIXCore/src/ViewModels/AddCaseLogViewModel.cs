@@ -201,6 +201,7 @@ namespace RENSARIX.Core.ViewModels
 				logEntry.Categories.Add(new UserCaseLogCategory {Id = selectedCategory.Id, Title = selectedCategory.Title});
 				categories = selectedCategory.Categories;
 			}
+			if (selectedCategory == null) return;
 
 			var presentationArgs = new PresentationArgs(PresentationContext.ModalNav);
 			var initObj = new CaseLogCategoryInitModel(selectedCategory, logEntry);
@@ -246,7 +247,7 @@ namespace RENSARIX.Core.ViewModels
 				var sections = new List<ITableSection>();
 				var results = new List<ITableRow>();
 
-				if (task.IsCompleted)
+				if (task.Status == TaskStatus.RanToCompletion)
 				{
 					var itemResults = task.Result;
 
