@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using RENSARIX.Common.Models;
 using RENSARIX.Repository;
 using MvvmCross.Core.ViewModels;
@@ -136,7 +137,7 @@ namespace RENSARIX.Core.ViewModels
 
 				if (!string.IsNullOrEmpty(PhoneNumberDisplayName) && !string.IsNullOrEmpty(PhoneNumber))
 				{
-					map.Add(PhoneNumberDisplayName, PhoneNumber);
+					map[PhoneNumberDisplayName] = PhoneNumber;
 				}
 
 				return map; 
@@ -512,7 +513,7 @@ namespace RENSARIX.Core.ViewModels
                                 }
 								logs.Add(_userCaseLog);
 								SaveEntry(logs);
-							});
+							}).ContinueWith(failed => IsBusy = false, TaskContinuationOptions.OnlyOnFaulted);
 					}
 					else
 					{
@@ -522,6 +523,7 @@ namespace RENSARIX.Core.ViewModels
 				}
 				catch(Exception)
 				{
+					IsBusy = false;
 				}
 			}
 		}
@@ -540,7 +542,7 @@ namespace RENSARIX.Core.ViewModels
 				.ContinueWith(writeTask =>
 				{
 					IsBusy = false;
-					if (writeTask.IsCompleted)
+					if (writeTask.Status == TaskStatus.RanToCompletion)
 					{
 						CloseContext();
                         Mvx.Resolve<IMvxMessenger>().Publish (new CaseLogSavedMessage (this));

@@ -57,7 +57,7 @@ namespace RENSARIX.Core.ViewModels
               phoneNumberMap.Add(_rensarixPhoneNumberDisplayString, this._rensarixPhoneNumber);
 
             if (!string.IsNullOrEmpty(this.PhoneNumberDisplayName) && !string.IsNullOrEmpty(this.PhoneNumber))
-              phoneNumberMap.Add(this.PhoneNumberDisplayName, this.PhoneNumber);
+              phoneNumberMap[this.PhoneNumberDisplayName] = this.PhoneNumber;
 
             return phoneNumberMap;
           }
