@@ -15,6 +15,7 @@ namespace RENSARIX.Core.ViewModels
             LogEntry = logEntry;
             ParentCategoryPhoneNumber = parentCategoryPhoneNumber;
             ParentCategoryPhoneNumberDisplayName = parentCategoryPhoneNumberDisplayName;
+            IsNotesAllowed = notesAllowed;
         }
 
         public CaseLogCategory Category { get; set; }

@@ -186,7 +186,7 @@ namespace RENSARIX.Core.ViewModels
             // create recent activity cells
             TableHeaderFooterSection entriesSection = new TableHeaderFooterSection()
             {
-                Header = "Recent Activity"
+                Header = RecentActivityText
             };
 
             _recentActivity = new List<UserCaseLogEntry>();
@@ -208,25 +208,25 @@ namespace RENSARIX.Core.ViewModels
                                 Model = l
                             }).Take(3);
                         entriesSection.AddRange(entries);
-
-                        while (entriesSection.Rows.Count() < 3)
-                        {
-                            entriesSection.Add(
-                                new TableModelRow<UserCaseLogEntry>()
-                                {
-                                    TypeIdentifier = TableRowType.PlaceholderCategoryRow,
-                                    Model = new UserCaseLogEntry
-                                    {
-                                        Title = Localization.GetString(StringKey.AddCaseLogTapHereTitle),
-                                        Id = null
-                                    },
-                                });;
-                        }
-                        TableSource.Add(entriesSection);
-
-                        // create export button cell
-                        AddExportButton();
                     }
+
+                    while (entriesSection.Rows.Count() < 3)
+                    {
+                        entriesSection.Add(
+                            new TableModelRow<UserCaseLogEntry>()
+                            {
+                                TypeIdentifier = TableRowType.PlaceholderCategoryRow,
+                                Model = new UserCaseLogEntry
+                                {
+                                    Title = Localization.GetString(StringKey.AddCaseLogTapHereTitle),
+                                    Id = null
+                                },
+                            });;
+                    }
+                    TableSource.Add(entriesSection);
+
+                    // create export button cell
+                    AddExportButton();
                 }, TaskScheduler.FromCurrentSynchronizationContext());
             }
             else
