@@ -380,7 +380,7 @@ namespace RENSARIX.Tests
         }
 
         [Fact]
-        public async Task GetTotalScore_GoodAnswersOverQuestionsOfAvailableStartedAndCompleteQuizzes()
+        public async Task Scores_TotalIsGoodAnswersOverQuestionsOfAvailableStartedAndCompleteQuizzes_PerQuizIsItsOwn_ZeroForAnUnknownIdOrNoStoredQuestions()
         {
             using (var s = new AppSession())
             {
@@ -400,26 +400,6 @@ namespace RENSARIX.Tests
 
                 // The intro quiz (3 questions) is added as available; "future" is not counted yet.
                 Assert.Equal(3f / (4 + 2 + 5 + 3), await repo.GetTotalScore(), 5);
-            }
-        }
-
-        [Fact]
-        public async Task GetScoreForQuiz_GoodAnswersOfTheStartedOrCompleteQuizOverItsQuestions_ZeroForAnUnknownIdOrNoStoredQuestions()
-        {
-            using (var s = new AppSession())
-            {
-                var repo = Mvx.Resolve<IQuizzesRepository>();
-                var past = DateTime.Now.AddDays(-1);
-                await repo.StoreQuizzes(new List<Quiz>
-                {
-                    new Quiz { QuizzId = "started", AvailableDate = past, Questions = Questions(4) },
-                    new Quiz { QuizzId = "complete", AvailableDate = past, Questions = Questions(2) },
-                });
-                repo.StartQuizz(new Quiz { QuizzId = "started", GoodAnswersCount = 1 });
-                repo.CompleteQuizz(new Quiz { QuizzId = "complete", GoodAnswersCount = 2 });
-                // As a pushed quiz is stored: no questions until it is opened.
-                await repo.StoreQuiz(new Quiz { QuizzId = "pushed", AvailableDate = past });
-
                 Assert.Equal(0.25f, await repo.GetScoreForQuiz("started"));
                 Assert.Equal(1f, await repo.GetScoreForQuiz("complete"));
                 Assert.Equal(0f, await repo.GetScoreForQuiz("no-such-quiz"));
