@@ -1,26 +1,21 @@
+using MvvmCross.Platform;
+using MvvmCross.Platform.Plugins;
+
 namespace Eltalia.MvvmCross.Plugins.SystemInfo
 {
-    #region PluginLoader
-
     public class PluginLoader
-        : global::MvvmCross.Platform.Plugins.IMvxPluginLoader
+        : IMvxPluginLoader
     {
         public static readonly PluginLoader Instance = new PluginLoader();
 
         public void EnsureLoaded()
         {
-            var manager = global::MvvmCross.Platform.Mvx.Resolve<global::MvvmCross.Platform.Plugins.IMvxPluginManager>();
-            manager.EnsurePlatformAdaptionLoaded<PluginLoader>();
+            Mvx.Resolve<IMvxPluginManager>().EnsurePlatformAdaptionLoaded<PluginLoader>();
         }
     }
-
-    #endregion
-    #region ISystemInfo
 
     public interface ISystemInfo
     {
         string OSName { get; }
     }
-
-    #endregion
 }
