@@ -18,10 +18,10 @@ namespace Eltalia.MvvmCross.Plugins.ResourceLoader.Droid
 		/// <typeparam name="TResult">The resource to be loaded and deserialized into this given class</typeparam>
 		public async Task<TResult> LoadResource<TResult>(string fileName, string fileType)
 		{				
-			var resorceString = await LoadResource (fileName, fileType);
+			var resourceString = await LoadResource (fileName, fileType);
 
 			//deserialize the resource into a given resulting object
-			return Mvx.Resolve<IMvxJsonConverter>().DeserializeObject<TResult>(resorceString);
+			return Mvx.Resolve<IMvxJsonConverter>().DeserializeObject<TResult>(resourceString);
 		}
 
 		public async Task<string> LoadResource(string fileName, string fileType)
