@@ -20,7 +20,7 @@ namespace RENSARIX.Host
         /// <summary>The app's files folder: cache.db and the file plugin's files. Default ./run-data.</summary>
         public string DataFolder { get; set; } = "run-data";
 
-        /// <summary>Folder of the bundled assets; null looks for 004_RENSARIXDroid/Assets in the repository.</summary>
+        /// <summary>Folder of the bundled assets; null looks for RENSARIX.Droid/Assets in the repository.</summary>
         public string AssetsFolder { get; set; }
 
         /// <summary>The "quizId" extra of a launch from a quiz notification; null for a normal launch.</summary>
@@ -58,7 +58,7 @@ namespace RENSARIX.Host
             return options;
         }
 
-        /// <summary>The assets folder to use: the option, else 004_RENSARIXDroid/Assets under the repository root.</summary>
+        /// <summary>The assets folder to use: the option, else RENSARIX.Droid/Assets under the repository root.</summary>
         public string ResolveAssetsFolder()
         {
             if (!string.IsNullOrEmpty(AssetsFolder))
@@ -67,8 +67,8 @@ namespace RENSARIX.Host
             }
             var root = FindRepositoryRoot();
             return root == null
-                ? Path.GetFullPath(Path.Combine("004_RENSARIXDroid", "Assets"))
-                : Path.Combine(root, "004_RENSARIXDroid", "Assets");
+                ? Path.GetFullPath(Path.Combine("RENSARIX.Droid", "Assets"))
+                : Path.Combine(root, "RENSARIX.Droid", "Assets");
         }
 
         /// <summary>The nearest folder holding RENSARIX.sln, walking up from the program's folder (then the current folder).</summary>

@@ -1,5 +1,5 @@
 // Stands in for the Android screens (the activities, fragments and recycler adapters of
-// 004_RENSARIXDroid): instead of drawing a view model it prints it as text.
+// RENSARIX.Droid): instead of drawing a view model it prints it as text.
 
 using System;
 using System.IO;
