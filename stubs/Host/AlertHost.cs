@@ -1,4 +1,4 @@
-// Stands in for the Alerts plugin's Android half (006/src/AlertMessageDialog.cs, shown by BaseView's
+// Stands in for the Alerts plugin's Android half (Eltalia.MvvmCross.Plugin.Alerts.Droid/AlertMessageDialog.cs, shown by BaseView's
 // AlertMessage subscription) and for MainApplication.OnPush's dialog: alerts are kept pending,
 // printed with numbered buttons, and answered by number.
 

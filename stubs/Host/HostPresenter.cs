@@ -1,4 +1,4 @@
-// Stands in for Android's view dispatcher and presenter (004/src/RENSARIXPresenter.cs over MvvmCross's
+// Stands in for Android's view dispatcher and presenter (RENSARIX.Droid/RENSARIXPresenter.cs over MvvmCross's
 // activity presenter) and for what the activities themselves do when shown, closed or sent back:
 // each screen is a view model on a stack; DashboardView's pager (FragmentsAdapter) creates the tabs.
 

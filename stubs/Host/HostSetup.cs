@@ -1,4 +1,4 @@
-// Stands in for 004/src/Setup.cs (MvxAndroidSetup), its plugin bootstraps (Bootstrap/*.cs,
+// Stands in for RENSARIX.Droid/Setup.cs (MvxAndroidSetup), its plugin bootstraps (Bootstrap/*.cs,
 // RepositoryBootstrap.cs), SplashScreen's start-up and what BaseView, DashboardView, the dashboard's
 // fragments and MainApplication do for the portable code while screens are shown, and what its
 // receivers do with a data push (GCMReceiverIntentService) and a due reminder (AlarmReceiver).

@@ -1,4 +1,4 @@
-// Stands in for 004/src/MvxLocalNotification.cs (quiz reminders as AlarmManager alarms recorded in
+// Stands in for RENSARIX.Droid/MvxLocalNotification.cs (quiz reminders as AlarmManager alarms recorded in
 // shared preferences): the reminders are kept in a list, printed, and saved in the data folder
 // (local-notifications.json) so they survive a restart as the shared preferences do. The host takes
 // the due ones (AlarmManager firing them, AlarmBootReceiver re-arming the stored ones at start), each

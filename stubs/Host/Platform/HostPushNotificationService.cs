@@ -1,4 +1,4 @@
-// Stands in for 004/src/AndroidPushNotificationService.cs: instead of subscribing the device to
+// Stands in for RENSARIX.Droid/AndroidPushNotificationService.cs: instead of subscribing the device to
 // Firebase Cloud Messaging topics it records and prints the subscriptions; saving a received
 // notification is delegated to Core's BasePushNotificationService, as on Android.
 

@@ -1,4 +1,4 @@
-// Stands in for the ResourceLoader plugin's Android half (010/src/ResourceLoader.cs): resources are
+// Stands in for the ResourceLoader plugin's Android half (Eltalia.MvvmCross.Plugins.ResourceLoader.Droid/ResourceLoader.cs): resources are
 // read from the Assets folder of the Droid project instead of the APK's assets, and the local cache
 // (cache.db) lives in the host's data folder instead of the app's private files folder.
 

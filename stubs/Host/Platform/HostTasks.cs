@@ -1,4 +1,4 @@
-// Stands in for the Android halves of the Share plugin (002/src/MvxShareTask.cs, an ACTION_SEND
+// Stands in for the Android halves of the Share plugin (Eltalia.MvvmCross.Plugins.Share/MvxShareTask.cs, an ACTION_SEND
 // intent), the PhoneCall plugin (a dial intent) and the WebBrowser plugin (an ACTION_VIEW intent):
 // each prints what the phone would share, dial or open, and keeps it in a public list for tests.
 
