@@ -27,10 +27,10 @@ namespace Eltalia.MvvmCross.Tables
         {
             get
             {
-                var c = default(TParent);
+                var parent = default(TParent);
                 // Returns null when no parent was ever set or when the parent has been collected.
-                _weakParent?.TryGetTarget(out c);
-                return c;
+                _weakParent?.TryGetTarget(out parent);
+                return parent;
             }
             set
             {
