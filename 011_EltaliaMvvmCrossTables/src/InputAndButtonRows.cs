@@ -1,5 +1,5 @@
 /*
- * Sample rows. One is an input row that carries editable text and a placeholder and runs a command
+ * Ready-made rows. One is an input row that carries editable text and a placeholder and runs a command
  * with itself after every text change. The other is a button row described by a title and a style.
  */
 namespace Eltalia.MvvmCross.Tables
