@@ -180,7 +180,7 @@ namespace Eltalia.MvvmCross.Plugins.Localization
             }
         }
 
-        public static string GetTwoLetterISOLangaugeName()
+        public static string GetTwoLetterISOLanguageName()
         {
             return CurrentCultureInfo?.TwoLetterISOLanguageName ?? "en";
         }
