@@ -62,8 +62,8 @@ namespace RENSARIX.Core
 
 		void HandleRetakeQuizCommand()
 		{
-			var quizzesRepoistory = Mvx.Resolve<IQuizzesRepository>();
-			quizzesRepoistory.ResetCompletedQuiz((this.Model as Quiz).QuizzId);
+			var quizzesRepository = Mvx.Resolve<IQuizzesRepository>();
+			quizzesRepository.ResetCompletedQuiz((this.Model as Quiz).QuizzId);
 			HandleShowInfoCommand();
 		}
 	}

@@ -55,7 +55,7 @@ namespace RENSARIX.Core
 		{
 			get
 			{
-				return _showStartedCommand ?? (_showStartedCommand = new MvxCommand(HandleShowSratedCommand));
+				return _showStartedCommand ?? (_showStartedCommand = new MvxCommand(HandleShowStartedCommand));
 			}
 		}
 
@@ -99,7 +99,7 @@ namespace RENSARIX.Core
 			}
 		}
 
-		void HandleShowSratedCommand()
+		void HandleShowStartedCommand()
 		{
 			if (StartedChangedCommand?.CanExecute() ?? false)
 			{

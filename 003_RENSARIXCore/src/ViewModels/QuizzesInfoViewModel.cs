@@ -67,7 +67,7 @@ namespace RENSARIX.Core.ViewModels
 		{
 			get
 			{
-				_showStartedCommand = _showStartedCommand ?? (_showStartedCommand = new MvxCommand(HandleShowSratedCommand));
+				_showStartedCommand = _showStartedCommand ?? (_showStartedCommand = new MvxCommand(HandleShowStartedCommand));
 				return _showStartedCommand;
 			}
 		}
@@ -209,7 +209,7 @@ namespace RENSARIX.Core.ViewModels
 			}
 		}
 
-		void HandleShowSratedCommand()
+		void HandleShowStartedCommand()
 		{
 			if (StartedChangedCommand?.CanExecute() ?? false) 
 			{
