@@ -8,7 +8,7 @@ namespace RENSARIX.Core.ViewModels
 
 	public class QuizzesInfoViewModel : MvxViewModel
 	{
-		QuizzesInfo qiModel;
+		QuizzesInfo quizzesInfoModel;
 		
 		#region Commands
 		
@@ -110,11 +110,11 @@ namespace RENSARIX.Core.ViewModels
 		{ 
 			get
 			{
-				return qiModel.AvailableGroup;
+				return quizzesInfoModel.AvailableGroup;
 			}
 			set
 			{
-				qiModel.AvailableGroup = value;
+				quizzesInfoModel.AvailableGroup = value;
 				RaisePropertyChanged("AvailableGroup");
 			}
 		}
@@ -123,11 +123,11 @@ namespace RENSARIX.Core.ViewModels
 		{ 
 			get
 			{
-				return qiModel.CompleteGroup;
+				return quizzesInfoModel.CompleteGroup;
 			}
 			set
 			{
-				qiModel.CompleteGroup = value;
+				quizzesInfoModel.CompleteGroup = value;
 				RaisePropertyChanged("CompleteGroup");
 			}
 		}
@@ -136,11 +136,11 @@ namespace RENSARIX.Core.ViewModels
 		{ 
 			get
 			{
-				return qiModel.StartedGroup;
+				return quizzesInfoModel.StartedGroup;
 			}
 			set
 			{
-				qiModel.StartedGroup = value;
+				quizzesInfoModel.StartedGroup = value;
 				RaisePropertyChanged("StartedGroup");
 			}
 		}
@@ -149,11 +149,11 @@ namespace RENSARIX.Core.ViewModels
 		{
 			get
 			{
-				return qiModel.SelectedQuizzes;
+				return quizzesInfoModel.SelectedQuizzes;
 			}
 			set
 			{
-				qiModel.SelectedQuizzes = value;
+				quizzesInfoModel.SelectedQuizzes = value;
 				RaisePropertyChanged("SelectedQuizzes");
 			}
 		}
@@ -162,7 +162,7 @@ namespace RENSARIX.Core.ViewModels
 		{
 			get
 			{
-				return qiModel.Progress;
+				return quizzesInfoModel.Progress;
 			}
 		}
 		
@@ -170,7 +170,7 @@ namespace RENSARIX.Core.ViewModels
 		{
 			get
 			{
-				return qiModel.AvailableCount;
+				return quizzesInfoModel.AvailableCount;
 			}
 		}
 		
@@ -178,7 +178,7 @@ namespace RENSARIX.Core.ViewModels
 		{
 			get 
 			{
-				return qiModel.StartedCount;
+				return quizzesInfoModel.StartedCount;
 			}
 		}
 
@@ -186,16 +186,16 @@ namespace RENSARIX.Core.ViewModels
 		{
 			get
 			{
-				return qiModel.CompleteCount;
+				return quizzesInfoModel.CompleteCount;
 			}
 		}
 		
 		#endregion
 		
-		public QuizzesInfoViewModel(QuizzesInfo qi, MvxCommand availableChangedCommand, 
+		public QuizzesInfoViewModel(QuizzesInfo quizzesInfo, MvxCommand availableChangedCommand, 
 		                            MvxCommand startedChangedCommand, MvxCommand completeChangedCommand)
 		{
-			qiModel = qi;
+			quizzesInfoModel = quizzesInfo;
 			AvailableChangedCommand = availableChangedCommand;
 			StartedChangedCommand = startedChangedCommand;
 			CompleteChangedCommand = completeChangedCommand;
