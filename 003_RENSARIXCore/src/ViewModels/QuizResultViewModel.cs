@@ -112,14 +112,14 @@ namespace RENSARIX.Core.ViewModels
                 ScoreType = scoreType
             };
 
-            var section1 = new TableModelRow<QuizResults>
+            var avatarRow = new TableModelRow<QuizResults>
             {
                 TypeIdentifier = TableRowType.QuizzAvatarRow,
                 Model = quizResult,
                 Selectable = false
             };
 
-            var section2 = new ActionHomeAvatarRow<Quiz>(QuitCommand)
+            var resultRow = new ActionHomeAvatarRow<Quiz>(QuitCommand)
             {
                 TypeIdentifier = TableRowType.QuizzResultRow,
                 Model = Quiz,
@@ -128,8 +128,8 @@ namespace RENSARIX.Core.ViewModels
 
             var section = new TableSection(new ITableRow[]
                     {
-                        section1,
-                        section2,
+                        avatarRow,
+                        resultRow,
                     }
             );
 

@@ -223,13 +223,13 @@ namespace RENSARIX.Core.ViewModels
                 }
                 else
                 {
-                    var presenatation = new PresentationArgs()
+                    var presentationArgs = new PresentationArgs()
                     {
                         Context = Presenters.PresentationContext.Root,
                         ClearBackStack = true
                     };
 
-                    ShowViewModel<DashboardViewModel>(null, presenatation.ToBundle());
+                    ShowViewModel<DashboardViewModel>(null, presentationArgs.ToBundle());
                 }
             }
             else if (button.Title == Localization.GetString(StringKey.Skip))
@@ -402,26 +402,26 @@ namespace RENSARIX.Core.ViewModels
 
             if (SelectedAnswer == null)
             {
-                var section1 = new TableSection(QuizzQuestion.Answers.Select( g => new TableModelRow<QuizAnswer>
+                var answersSection = new TableSection(QuizzQuestion.Answers.Select( g => new TableModelRow<QuizAnswer>
                     {
                         TypeIdentifier = TableRowType.QuizzDetailAnswerRow,
                         Selectable = true,
                         Model = g
                     }));
 
-                TableSource.Add(section1);
+                TableSource.Add(answersSection);
 
                 return;
             }
 
-            var section2 = new TableModelRow<QuizAnswer>
+            var selectedAnswerRow = new TableModelRow<QuizAnswer>
             {
                 TypeIdentifier = TableRowType.QuizzSelectedAnswerRow,
                 Selectable = false,
                 Model = SelectedAnswer
             };
 
-            var section3 = new ActionQuizzExplanationRow<QuizAnswer>(NextCommand, YesCommand, NoCommand)
+            var explanationRow = new ActionQuizzExplanationRow<QuizAnswer>(NextCommand, YesCommand, NoCommand)
             {
                 TypeIdentifier = TableRowType.QuizzExplanationRow,
                 Selectable = false,
@@ -431,8 +431,8 @@ namespace RENSARIX.Core.ViewModels
             var section = new TableSection(
                 new ITableRow[]
                 {
-                    section2,
-                    section3
+                    selectedAnswerRow,
+                    explanationRow
                 }
             );
 

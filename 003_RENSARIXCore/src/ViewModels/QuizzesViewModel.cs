@@ -99,21 +99,21 @@ namespace RENSARIX.Core.ViewModels
                 Model = QuizzesInfo
             };
 
-			var section1 = new TableSection(new ITableRow[] { quizzesProgressRow });
+			var progressSection = new TableSection(new ITableRow[] { quizzesProgressRow });
 
-			sections.Add(section1);
+			sections.Add(progressSection);
 
-            var section2 = new TableHeaderFooterSection(currentQuizzes.Select(g => new TableModelRow<Quiz>
+            var quizzesSection = new TableHeaderFooterSection(currentQuizzes.Select(g => new TableModelRow<Quiz>
 			{
                 TypeIdentifier = TableRowType.QuizzGroupRow,
                 Selectable = true,
                 Model = g
 			}));
 
-            section2.Object = QuizzesInfo;
-            section2.HeaderTypeIdentifier = TableRowType.QuizzesSegmentRow;
+            quizzesSection.Object = QuizzesInfo;
+            quizzesSection.HeaderTypeIdentifier = TableRowType.QuizzesSegmentRow;
 
-			sections.Add(section2);
+			sections.Add(quizzesSection);
 
 			if (loadingId == currentLoadingId)
 			{
@@ -129,15 +129,15 @@ namespace RENSARIX.Core.ViewModels
         {
             var quiz = (tableRow as ITableModelRow<Quiz>)?.Model;
 
-            var presenatationContext = new PresentationArgs(Presenters.PresentationContext.ModalNav);
+            var presentationArgs = new PresentationArgs(Presenters.PresentationContext.ModalNav);
 
             if (QuizzesInfo.SelectedQuizzes == SelectedQuizzes.Complete)
             {
-                ShowViewModel<QuizResultViewModel>(quiz, presenatationContext.ToBundle());
+                ShowViewModel<QuizResultViewModel>(quiz, presentationArgs.ToBundle());
             }
             else
             {
-                ShowViewModel<QuizViewModel>(quiz, presenatationContext.ToBundle());
+                ShowViewModel<QuizViewModel>(quiz, presentationArgs.ToBundle());
             }
         }
 
@@ -145,9 +145,9 @@ namespace RENSARIX.Core.ViewModels
         {
             if (quiz != null)
             {
-                var presenatationContext = new PresentationArgs(Presenters.PresentationContext.ModalNav);
+                var presentationArgs = new PresentationArgs(Presenters.PresentationContext.ModalNav);
 
-                ShowViewModel<QuizViewModel>(quiz, presenatationContext.ToBundle());
+                ShowViewModel<QuizViewModel>(quiz, presentationArgs.ToBundle());
             }
         }
 
