@@ -364,7 +364,7 @@ namespace RENSARIX.Core.ViewModels
 							actionsSection.Insert(subRowIndex++, dataRow);
 						}
 
-						var dataRow2 = new InputTableRow<CaseLogActionData>(InputValueChangedCommand)
+						var subActionNotesRow = new InputTableRow<CaseLogActionData>(InputValueChangedCommand)
 						{
 							Id = subAction.Notes.Id,
 							TypeIdentifier = TableRowType.ActionInputDataRow,
@@ -373,7 +373,7 @@ namespace RENSARIX.Core.ViewModels
 							IndentationLevel = subActionRow.IndentationLevel + 1
 						};
 
-						actionsSection.Insert(subRowIndex++, dataRow2);
+						actionsSection.Insert(subRowIndex++, subActionNotesRow);
 
 					}
 				}

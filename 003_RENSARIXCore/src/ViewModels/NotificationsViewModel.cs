@@ -71,9 +71,9 @@ namespace RENSARIX.Core.ViewModels
 
             if (notifications.Exists(notification => notification.Viewed == true))
             {
-                var newSection = new TableHeaderFooterSection() { Header = "Previous" };
-                newSection.AddRange(notificationsOrdered.Where(n => n.Viewed == true).Select(n => new TableModelRow<Notification>() { TypeIdentifier = TableRowType.NotificationRow, Selectable = true, Model = n }));
-                sections.Add(newSection);
+                var previousSection = new TableHeaderFooterSection() { Header = "Previous" };
+                previousSection.AddRange(notificationsOrdered.Where(n => n.Viewed == true).Select(n => new TableModelRow<Notification>() { TypeIdentifier = TableRowType.NotificationRow, Selectable = true, Model = n }));
+                sections.Add(previousSection);
             }
 
             if (loadingId == currentLoadingId)

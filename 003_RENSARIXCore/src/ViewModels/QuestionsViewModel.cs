@@ -68,12 +68,12 @@ namespace RENSARIX.Core.ViewModels
             {
                 try
                 {
-                    var intMod = BaseInitModel.FromBundle<QuestionsViewInitModel>(parameters);
+                    var initModel = BaseInitModel.FromBundle<QuestionsViewInitModel>(parameters);
 
-                    if (intMod != null)
+                    if (initModel != null)
                     {
-                        QuestionId = intMod.QuestionId;
-                        QuestionIds = intMod.QuestionIds;
+                        QuestionId = initModel.QuestionId;
+                        QuestionIds = initModel.QuestionIds;
                     }
                 }
                 catch (Exception ex)

@@ -44,7 +44,7 @@ namespace RENSARIX.Core.ViewModels
 		
 		protected override async void LoadTableData()
 		{
-			var homeItemGroups = await ScoreInfoRepository.GetScoreInfoGroups();
+			var scoreInfoGroups = await ScoreInfoRepository.GetScoreInfoGroups();
 			var userScore = await Mvx.Resolve<IQuizzesRepository>().GetTotalScore();
 			var scoreType = Profile.GetScoreType(userScore);
 
@@ -52,10 +52,10 @@ namespace RENSARIX.Core.ViewModels
 			{ 
 				Selectable = false, 
 				TypeIdentifier = TableRowType.ScoreInfoHeaderRow, 
-				Model = homeItemGroups.FirstOrDefault(i => i.ScoreType == scoreType)
+				Model = scoreInfoGroups.FirstOrDefault(i => i.ScoreType == scoreType)
 			};
 
-			var scoreTable = new TableHeaderFooterSection(homeItemGroups.Select(g => new TableModelRow<ScoreInfo>
+			var scoreTable = new TableHeaderFooterSection(scoreInfoGroups.Select(g => new TableModelRow<ScoreInfo>
 			{
 				TypeIdentifier = TableRowType.ScoreInfoRow,
 				Model = g,
