@@ -221,7 +221,7 @@ namespace RENSARIX.Core.ViewModels
                                     Title = Localization.GetString(StringKey.AddCaseLogTapHereTitle),
                                     Id = null
                                 },
-                            });;
+                            });
                     }
                     TableSource.Add(entriesSection);
 
@@ -242,7 +242,7 @@ namespace RENSARIX.Core.ViewModels
                                 Title = Localization.GetString(StringKey.AddCaseLogTapHereTitle),
                                 Id = null
                             },
-                        }); ;
+                        });
                 }
                 TableSource.Add(entriesSection);
 
@@ -253,7 +253,7 @@ namespace RENSARIX.Core.ViewModels
 
         private void AddExportButton()
         {
-            var systemSection = new TableModelRow<ExportButton>()
+            var exportButtonRow = new TableModelRow<ExportButton>()
             {
                 TypeIdentifier = TableRowType.ExportButtonRow,
                 Model = new ExportButton
@@ -262,7 +262,7 @@ namespace RENSARIX.Core.ViewModels
                 }
             };
 
-            var section = new TableSection(new ITableRow[] { systemSection });
+            var section = new TableSection(new ITableRow[] { exportButtonRow });
             TableSource.Add(section);
         }
 
