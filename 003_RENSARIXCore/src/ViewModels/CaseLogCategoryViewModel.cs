@@ -184,7 +184,7 @@ namespace RENSARIX.Core.ViewModels
           {
             TypeIdentifier = TableRowType.TitleRow,
             Selectable = true,
-            Model = $"{CONTACTS}",
+            Model = CONTACTS,
           };
           contactListsSection.Add(commonContactsRow);
 
@@ -245,15 +245,15 @@ namespace RENSARIX.Core.ViewModels
                 var placeholderModel = _category.Categories.FirstOrDefault();
                 if (placeholderModel != null)
                 {
-                    var introModel = new CaseLogCategory { Title = input };
+                    var otherCategory = new CaseLogCategory { Title = input };
                     if (placeholderModel.Categories.Count > 0)
-                        introModel.Categories.AddRange(placeholderModel.Categories);
+                        otherCategory.Categories.AddRange(placeholderModel.Categories);
                     else if (placeholderModel.Actions.Count > 0)
-                        introModel.Actions.AddRange(placeholderModel.Actions);
+                        otherCategory.Actions.AddRange(placeholderModel.Actions);
                     else if (!string.IsNullOrEmpty(placeholderModel.ActionsId))
-                        introModel.ActionsId = placeholderModel.ActionsId;
+                        otherCategory.ActionsId = placeholderModel.ActionsId;
 
-                    DrillDown(introModel);
+                    DrillDown(otherCategory);
                 }
             }
         }
