@@ -48,8 +48,7 @@ namespace RENSARIX.Core.ViewModels
 		{
 			base.InitFromBundle(parameters);
 
-			var bundle = parameters;
-			if (bundle == null || bundle.Data == null || bundle.Data.Count <= 0) return;
+			if (parameters == null || parameters.Data == null || parameters.Data.Count <= 0) return;
 			var initModel = BaseInitModel.FromBundle<DashboardInitModel>(parameters);
 			if (initModel == null) return;
 			SelectedTab = initModel.SelectedTab;

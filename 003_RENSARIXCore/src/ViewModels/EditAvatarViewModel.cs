@@ -81,7 +81,7 @@ namespace RENSARIX.Core.ViewModels
 			AvatarViewModel ava = null;
 
 			if (onboarding) {
-				ava = (this.Avatars as List<AvatarViewModel>) [0];
+				ava = this.Avatars [0];
 				this.Profile.Avatar = ava.AvatarModel;
 			} else {
 				ava = new AvatarViewModel(this.Profile.Avatar);
