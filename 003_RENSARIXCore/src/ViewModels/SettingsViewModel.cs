@@ -91,8 +91,8 @@ namespace RENSARIX.Core.ViewModels
 		{
 			UnsubscribeFromMessages ();
 
-			var Messenger = Mvx.Resolve<IMvxMessenger>();
-			this.NotificationsUpdateAvatar = Messenger.SubscribeOnMainThread<AvatarRefreshMessage> (OnAvatarUpdate);
+			var messenger = Mvx.Resolve<IMvxMessenger>();
+			this.NotificationsUpdateAvatar = messenger.SubscribeOnMainThread<AvatarRefreshMessage> (OnAvatarUpdate);
 		}
 
 		private void UnsubscribeFromMessages()
@@ -243,8 +243,6 @@ namespace RENSARIX.Core.ViewModels
 			if (tableRow.TypeIdentifier == TableRowType.TitleRow) {
 				if (!this.IsInEditStateMode) {
 					// enter edit state mode
-					var presentationArgs = new PresentationArgs (PresentationContext.ModalNav);
-					var settingsInitModel = new SettingsInitModel (true, false);
 					IsInEditStateMode = true;
 					LoadTableData ();
 					return;
@@ -284,8 +282,6 @@ namespace RENSARIX.Core.ViewModels
 				return;
 			}
 
-			var presentationArgs = new PresentationArgs (PresentationContext.ModalNav);
-			var settingsInitModel = new SettingsInitModel (false, false);
 			IsInEditStateMode = false;
 			LoadTableData ();
 		}
@@ -307,7 +303,6 @@ namespace RENSARIX.Core.ViewModels
 
 		async void HandleRecieveNotificationChangedCommand(ActionSettingsRow<NotificationSettings> actionRow)
 		{
-			var notificationSettings = actionRow.Model;
 			var extSettings = await SettingsRepository.GetNotificationSettings ();
 			extSettings.Enabled = actionRow.Receive;
 			await SettingsRepository.SaveNotificationSettings(extSettings);
@@ -352,9 +347,9 @@ namespace RENSARIX.Core.ViewModels
 
 		private void HandleShareCommand ()
 		{
-			var flattenLog = this.Profile.ShareScoreInfoText;
+			var shareText = this.Profile.ShareScoreInfoText;
 			var shareTask = Mvx.Resolve<IMvxShareTask>();
-			shareTask.ShareShort (flattenLog);
+			shareTask.ShareShort (shareText);
 		}
 
 		private void OnAvatarUpdate (AvatarRefreshMessage message)
