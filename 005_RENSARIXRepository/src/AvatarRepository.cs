@@ -41,8 +41,7 @@ namespace RENSARIX.Repository
         {
             try
             {
-                var avatar = (Avatar)(await CacheConfig.NormalCache.GetObject<Avatar>(AvatarKey));
-                return avatar;
+                return await CacheConfig.NormalCache.GetObject<Avatar>(AvatarKey);
             }
             catch
             {
@@ -52,7 +51,7 @@ namespace RENSARIX.Repository
 
         public Avatar GetAvatar()
         {
-            return Task.Run(() => GetAvatarAsync()).Result as Avatar;
+            return Task.Run(() => GetAvatarAsync()).Result;
         }
     }
 }
