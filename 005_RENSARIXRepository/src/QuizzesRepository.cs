@@ -19,11 +19,11 @@ namespace RENSARIX.Repository
 
         public async Task<float> GetTotalScore()
         {
-            var allQuizIds = await GetAllQuizData();
+            var allQuizzes = await GetAllQuizData();
             var questionCount = 0f;
             var scoreCount = 0f;
 
-            foreach (var quiz in allQuizIds)
+            foreach (var quiz in allQuizzes)
             {
                 var quizId = quiz.QuizzId;
                 if (!await IsAvailableQuestions(quizId)) continue;
@@ -229,11 +229,9 @@ namespace RENSARIX.Repository
             {
                 var allQuizzes = await GetQuizzesListFromCache();
 
-                var q = await GetStartedQuizzes();
-                var startedQuizzes = q.ToList();
+                var startedQuizzes = (await GetStartedQuizzes()).ToList();
 
-                var x = await GetCompleteQuizzes();
-                var completeQuizzes = x.ToList();
+                var completeQuizzes = (await GetCompleteQuizzes()).ToList();
                 var withInitQuiz = false;
 
                 var allAllQuizzes = new List<Quiz>();
