@@ -70,12 +70,11 @@ namespace RENSARIX.Repository
         public bool IsOutOfDate()
         {
             
-            var val = Task.Run(() =>
+            return Task.Run(() =>
             {
                 return GetIsOutOfDateAsync().Result;
             }
             ).Result;
-            return val;
 
 
         }
@@ -97,7 +96,6 @@ namespace RENSARIX.Repository
 			try
 			{
 				d = t.Result;
-				d = d.Value;
 			}
 			catch
 			{
