@@ -40,20 +40,18 @@ namespace RENSARIX.Droid
                             string quizId = arr[0];
                             long milis = long.Parse(arr[1]);
 
-                            var test = Number_DateTime.ToDateTime(milis);
-
-                            using (var intent1 = new Intent(context, typeof(AlarmReceiver)))
+                            using (var alarmIntent = new Intent(context, typeof(AlarmReceiver)))
                             {
-                                intent1.PutExtra("message", Localization.GetString(StringKey.TheQuizzRequestNotifBody));
-                                intent1.PutExtra("title", Localization.GetString(StringKey.TheQuizzRequestNotifTitle));
-                                intent1.PutExtra("quizId", quizId);
-                                intent1.PutExtra("miliseconds", milis);
+                                alarmIntent.PutExtra("message", Localization.GetString(StringKey.TheQuizzRequestNotifBody));
+                                alarmIntent.PutExtra("title", Localization.GetString(StringKey.TheQuizzRequestNotifTitle));
+                                alarmIntent.PutExtra("quizId", quizId);
+                                alarmIntent.PutExtra("miliseconds", milis);
 
                                 // The request code is the trigger time truncated to int, so alarms
                                 // at different times get their own pending intents. UpdateCurrent
                                 // replaces the extras of an existing intent with the same code
                                 // instead of adding a second one.
-                                using (var pendingIntent = PendingIntent.GetBroadcast(context, (int) milis, intent1, PendingIntentFlags.UpdateCurrent))
+                                using (var pendingIntent = PendingIntent.GetBroadcast(context, (int) milis, alarmIntent, PendingIntentFlags.UpdateCurrent))
                                 {
                                     // From KitKat on, the system may batch and delay Set, so
                                     // SetExact is used to fire at the stored time; older versions

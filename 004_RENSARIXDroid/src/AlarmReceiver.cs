@@ -76,21 +76,21 @@ namespace RENSARIX.Droid
             }
             else
             {
-                using (var intent1 = new Intent(context, typeof(SplashScreen)))
+                using (var launchIntent = new Intent(context, typeof(SplashScreen)))
                 {
-                    intent1.PutExtra("message", message);
-                    intent1.PutExtra("title", title);
+                    launchIntent.PutExtra("message", message);
+                    launchIntent.PutExtra("title", title);
                     // The same extras are passed on so SplashScreen receives the quiz id and time
                     // of the alarm that fired.
-                    intent1.PutExtra("quizId", quizId);
-                    intent1.PutExtra("miliseconds", milis);
+                    launchIntent.PutExtra("quizId", quizId);
+                    launchIntent.PutExtra("miliseconds", milis);
 
-                    intent1.SetAction("android.intent.action.MAIN");
+                    launchIntent.SetAction("android.intent.action.MAIN");
 
                     // Every reminder uses request code 0 with UpdateCurrent, so all reminders
                     // share one pending intent, whose extras are replaced by those of the latest
                     // alarm.
-                    using (var pendingIntent = PendingIntent.GetActivity(context, 0, intent1, PendingIntentFlags.UpdateCurrent))
+                    using (var pendingIntent = PendingIntent.GetActivity(context, 0, launchIntent, PendingIntentFlags.UpdateCurrent))
                     {
                         var extender = new NotificationCompat.WearableExtender();
                         // From Lollipop on, small icons are drawn as white silhouettes, hence the

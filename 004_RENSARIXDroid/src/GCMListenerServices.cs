@@ -29,9 +29,9 @@ namespace RENSARIX.Droid
         public override void OnTokenRefresh()
         {
             // Fetch updated Instance ID token and notify our app's server of any changes (if applicable).
-            string s;
-            int i;
-            if (GCMUtils.IsPlayServicesAvailable(out s, out i))
+            string error;
+            int resultCode;
+            if (GCMUtils.IsPlayServicesAvailable(out error, out resultCode))
             {
                 Intent intent = new Intent(this, typeof(RegistrationIntentService));
                 StartService(intent);

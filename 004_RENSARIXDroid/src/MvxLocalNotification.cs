@@ -95,9 +95,9 @@ namespace RENSARIX.Droid
 					if (alarmIds != null)
 					{
 						var manager = context.GetSystemService(Context.AlarmService).JavaCast<AlarmManager>();
-						foreach (var mAlarmId in alarmIds)
+						foreach (var alarmId in alarmIds)
 						{
-							var values = mAlarmId.Split('_');
+							var values = alarmId.Split('_');
 							string quizId = values[0];
 							long milis = long.Parse(values[1]);
 
@@ -145,8 +145,8 @@ namespace RENSARIX.Droid
 				var alarmIds = prefs.GetStringSet(AlarmsKey, null);
 				if (alarmIds != null && alarmIds.Count > 0)
 				{
-					string values = alarmIds.ElementAt(0).Split('_')[1];
-					return ((double)long.Parse(values)).ToDateTime();
+					string milis = alarmIds.ElementAt(0).Split('_')[1];
+					return ((double)long.Parse(milis)).ToDateTime();
 				}
 
 				return DateTime.Now;

@@ -73,10 +73,10 @@ namespace RENSARIX.Droid
         {
             base.OnResume();
             string msg;
-            int exitCode;
-            if (!GCMUtils.IsPlayServicesAvailable(out msg, out exitCode))
+            int resultCode;
+            if (!GCMUtils.IsPlayServicesAvailable(out msg, out resultCode))
             {
-                Dialog errorDialog = GoogleApiAvailability.Instance.GetErrorDialog(this, exitCode, InstallGooglePlayServicesId);
+                Dialog errorDialog = GoogleApiAvailability.Instance.GetErrorDialog(this, resultCode, InstallGooglePlayServicesId);
                 errorDialog.SetCancelable(false);
                 errorDialog.Show();
             }

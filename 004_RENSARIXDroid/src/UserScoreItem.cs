@@ -199,8 +199,8 @@ namespace RENSARIX.Droid
 
         void HandleAnimatorUpdate(object sender, ValueAnimator.AnimatorUpdateEventArgs e)
         {
-			int end = (int)e.Animation.AnimatedValue;
-			animationProgress = end * 0.01f;
+			int animatedValue = (int)e.Animation.AnimatedValue;
+			animationProgress = animatedValue * 0.01f;
 			Invalidate();
         }
 
