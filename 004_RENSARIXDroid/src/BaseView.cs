@@ -39,7 +39,7 @@ namespace RENSARIX.Droid
 		/// </summary>
 		static int _activeInstanceCount = 0;
 
-		protected MvxSubscriptionToken bp, _newQuizzesToken, _showQuizzesToken;
+		protected MvxSubscriptionToken _alertMessageToken, _newQuizzesToken, _showQuizzesToken;
 
 		protected BannerView mBanner;
 		#endregion
@@ -92,7 +92,7 @@ namespace RENSARIX.Droid
 
 			// The subscriptions are made before the queue is checked below, because the messages
 			// published there must reach this activity's handlers.
-			bp = Messenger.SubscribeOnMainThread<AlertMessage>(HandleAlertMessage);
+			_alertMessageToken = Messenger.SubscribeOnMainThread<AlertMessage>(HandleAlertMessage);
 			_newQuizzesToken = Messenger.SubscribeOnMainThread<NewQuizzesAvailableMessage>(OnNewQuizzesAvailable);
 			_showQuizzesToken = Messenger.SubscribeOnMainThread<NewQuizzesNotificationMessage>(OnShowQuizzesList);
 			mBanner.BannerFinished += HandleBannerFinished;
@@ -130,7 +130,7 @@ namespace RENSARIX.Droid
 
 			ViewModel.NavigatedForward = null;
 
-			Messenger.Unsubscribe<AlertMessage>(bp);
+			Messenger.Unsubscribe<AlertMessage>(_alertMessageToken);
 			Messenger.Unsubscribe<NewQuizzesAvailableMessage>(_newQuizzesToken);
 			Messenger.Unsubscribe<NewQuizzesNotificationMessage>(_showQuizzesToken);
 			mBanner.BannerFinished -= HandleBannerFinished;
@@ -209,8 +209,8 @@ namespace RENSARIX.Droid
 			mBanner?.Dispose();
 			mBanner = null;
 
-			bp?.Dispose();
-			bp = null;
+			_alertMessageToken?.Dispose();
+			_alertMessageToken = null;
 
 			_newQuizzesToken?.Dispose();
 			_newQuizzesToken = null;

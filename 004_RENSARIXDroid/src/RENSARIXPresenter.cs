@@ -20,7 +20,7 @@ namespace RENSARIX.Droid
         /// <summary>
         /// One host per view-model type; registering the same type again replaces the earlier host.
         /// </summary>
-        private readonly Dictionary<Type, IDroidViewHost> dictionary = new Dictionary<Type, IDroidViewHost>();
+        private readonly Dictionary<Type, IDroidViewHost> viewHosts = new Dictionary<Type, IDroidViewHost>();
 
 		public override void Show(MvxViewModelRequest request)
 		{
@@ -28,7 +28,7 @@ namespace RENSARIX.Droid
 
 			// A host is used only when one is registered and its CanPresentView accepts the
 			// request; otherwise base Show opens the view normally.
-			if (dictionary.TryGetValue(request.ViewModelType, out viewHost) && viewHost.CanPresentView(request))
+			if (viewHosts.TryGetValue(request.ViewModelType, out viewHost) && viewHost.CanPresentView(request))
 			{
 				var loader = Mvx.Resolve<IMvxViewModelLoader>();
 				// The host is handed a view model already loaded from the request's parameter
@@ -45,7 +45,7 @@ namespace RENSARIX.Droid
         public override void Close(IMvxViewModel viewModel)
         {
             IDroidViewHost viewHost;
-            if (dictionary.TryGetValue(viewModel.GetType(), out viewHost) && viewHost.CanGoBack())
+            if (viewHosts.TryGetValue(viewModel.GetType(), out viewHost) && viewHost.CanGoBack())
             {
                 viewHost.DismissView();
             }
@@ -74,12 +74,12 @@ namespace RENSARIX.Droid
 
         void IDroidCustomPresenter.Register(Type viewModelType, IDroidViewHost host)
 		{
-            dictionary[viewModelType] = host;
+            viewHosts[viewModelType] = host;
 		}
 
         void IDroidCustomPresenter.Unregister(Type viewModelType)
         {
-            dictionary.Remove(viewModelType);
+            viewHosts.Remove(viewModelType);
         }
 
         
