@@ -135,14 +135,14 @@ namespace RENSARIX.Droid
 
             var tabLayout = FindViewById(Resource.Id.sliding_tabs) as TabLayout;
 
-            tabLayout.AddTab(tabLayout.NewTab().SetCustomView(InflateTab(Resource.Drawable.ic_home_white_36dp, Localization.GetString(StringKey.app_tabname_home))), 0);
-            tabLayout.AddTab(tabLayout.NewTab().SetCustomView(InflateTab(Resource.Drawable.ic_folder_white_36dp, Localization.GetString(StringKey.app_tabname_resources))), 1);
-            tabLayout.AddTab(tabLayout.NewTab().SetCustomView(InflateTab(Resource.Drawable.ic_email_white_36dp, Localization.GetString(StringKey.app_tabname_contact_us))), 2);
+            tabLayout.AddTab(tabLayout.NewTab().SetCustomView(InflateTab(Resource.Drawable.ic_home_white_36dp, Localization.GetString(StringKey.app_tabname_home))), HOME_TAB);
+            tabLayout.AddTab(tabLayout.NewTab().SetCustomView(InflateTab(Resource.Drawable.ic_folder_white_36dp, Localization.GetString(StringKey.app_tabname_resources))), RESOURCES_TAB);
+            tabLayout.AddTab(tabLayout.NewTab().SetCustomView(InflateTab(Resource.Drawable.ic_email_white_36dp, Localization.GetString(StringKey.app_tabname_contact_us))), CONTACT_US_TAB);
             tabNotif = InflateTab(Resource.Drawable.ic_notifications_white_36dp, Localization.GetString(StringKey.app_tabname_notifications));
             var frame = tabNotif.FindViewById<LinearLayout>(Resource.Id.badgeFrame);
             badger = new BadgeView(this, frame);
-            tabLayout.AddTab(tabLayout.NewTab().SetCustomView(tabNotif), 3);
-            tabLayout.AddTab(tabLayout.NewTab().SetCustomView(InflateTab(Resource.Drawable.ic_case_white_36dp, Localization.GetString(StringKey.app_tabname_case_log))), 4);
+            tabLayout.AddTab(tabLayout.NewTab().SetCustomView(tabNotif), NOTIFICATIONS_TAB);
+            tabLayout.AddTab(tabLayout.NewTab().SetCustomView(InflateTab(Resource.Drawable.ic_case_white_36dp, Localization.GetString(StringKey.app_tabname_case_log))), CASE_LOG_TAB);
 
             tabLayout.TabSelected += (sender, e) => {
                 UpdateTitle(e.Tab.Position);
