@@ -86,7 +86,7 @@ namespace RENSARIX.Droid
 
         void AnimateReload()
         {
-            var topView = (View)FindViewById<LinearLayout>(Resource.Id.top_view);
+            var topView = FindViewById<LinearLayout>(Resource.Id.top_view);
             var zoomedImg = FindViewById<ImageView>(Resource.Id.zoomed_image_view);
 
             bool previous = topView.DrawingCacheEnabled;

@@ -27,7 +27,7 @@ namespace RENSARIX.Droid.Fragments
             this.EnsureBindingContextIsSet(inflater);
             var view = this.BindingInflate(Resource.Layout.fragment_notifications, container, false);
             mRecyclerView = view.FindViewById(Resource.Id.recycler_view) as SmgRecyclerView;
-            mRecyclerView.Adapter = new RENSARIXNotificationsAdapter((mRecyclerView.Adapter as RecyclerAdapter).BindingContext as IMvxAndroidBindingContext);
+            mRecyclerView.Adapter = new RENSARIXNotificationsAdapter((mRecyclerView.Adapter as RecyclerAdapter).BindingContext);
 
             (view.FindViewById(Resource.Id.text_notifications_title) as TextView).Text = Localization.GetString(StringKey.Notifications);
 

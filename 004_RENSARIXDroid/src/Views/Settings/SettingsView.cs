@@ -38,7 +38,7 @@ namespace RENSARIX.Droid.Views.Settings
 				OverridePendingTransition(Resource.Animation.dialog_left, Resource.Animation.dialog_right);
 			};
 			mRecyclerView = FindViewById(Resource.Id.recycler_view) as SmgRecyclerView;
-			mRecyclerView.Adapter = new RENSARIXSettingsAdapter((mRecyclerView.Adapter as RecyclerAdapter).BindingContext as IMvxAndroidBindingContext);
+			mRecyclerView.Adapter = new RENSARIXSettingsAdapter((mRecyclerView.Adapter as RecyclerAdapter).BindingContext);
 		}
 	}
 
