@@ -34,8 +34,6 @@ namespace RENSARIX.Droid
                 var service = pushService as AndroidPushNotificationService;
 
 
-                var notificationManager = (NotificationManager)GetSystemService(NotificationService);
-
                 // The token is handed over, but AndroidPushNotificationService subscribes by topic
                 // and does not use it.
                 service.SubscribeToGlobalPush(token);

@@ -29,8 +29,7 @@ namespace RENSARIX.Droid
 
         public override object GetTableSectionItem(ITableSection section, int innerPosition)
         {
-            var item = section.Rows.ElementAt(innerPosition);
-            return item;
+            return section.Rows.ElementAt(innerPosition);
         }
 
         public override int GetTableSectionViews(int position)
