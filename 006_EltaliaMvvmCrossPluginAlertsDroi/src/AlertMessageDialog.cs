@@ -97,7 +97,7 @@ namespace Eltalia.MvvmCross.Plugin.Alerts.Droid
       }
 
       AlertDialog alert = dialogBuilder.Create();
-      alert.RequestWindowFeature(1);
+      alert.RequestWindowFeature((int)WindowFeatures.NoTitle);
 
       return alert;
     }
